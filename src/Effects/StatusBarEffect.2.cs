@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace MitaDex.Effects
+{
+    public class StatusBarEffect : RoutingEffect
+    {
+        public StatusBarEffect() : base("Renbelix.StatusBarEffect")
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace MitaDex.Enumerators {
+	/// <summary>
+	/// Kinds of dialog the app can show; currently only sync confirmation.
+	/// </summary>
+	public enum DialogType
+	{
+		ConfirmSync
+	}
+}

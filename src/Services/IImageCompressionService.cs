@@ -1,0 +1,13 @@
+using Xamarin.CommunityToolkit.Helpers;
+using Xamarin.Forms;
+
+namespace MitaDex.Services
+{
+	/// <summary>
+	/// Compresses image bytes; compressionPercentage sets how strongly the image is compressed.
+	/// </summary>
+	public interface IImageCompressionService
+	{
+		byte[] CompressImage(byte[] imageData, int compressionPercentage);
+	}
+}
