@@ -1,7 +1,6 @@
 using MitaDex.Data.Repositories;
 using MitaDex.Helpers;
 using MitaDex.Resources;
-using MitaDex.Views.Base;
 using Microsoft.AppCenter;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;

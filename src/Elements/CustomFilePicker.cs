@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 using MitaDex.Resources;
 using MitaDex.Services;
 using MitaDex.ViewModels.Templates;
-using MitaDex.Pages;
 using MitaDex.Helpers;
 
 namespace MitaDex.Elements

@@ -5,11 +5,10 @@ using Xamarin.Forms;
 using Xamarin.Forms.Maps;
 using Xamarin.Essentials;
 using System.Threading;
-using MitaDex.Pages;
 using MitaDex.Resources;
 using MitaDex.Services;
-using MitaDex.Messages;
 using Rg.Plugins.Popup.Services;
+using Map = Xamarin.Forms.Maps.Map;
 
 namespace MitaDex.Elements
 {

@@ -1,7 +1,6 @@
 using MitaDex.Data.Entities;
 using MitaDex.Data.IRepositories;
 using SQLite;
-using SQLiteNetExtensions.Extensions;
 using System;
 using SQLiteNetExtensionsAsync.Extensions;
 

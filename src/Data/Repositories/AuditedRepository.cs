@@ -1,7 +1,6 @@
 using MitaDex.Helpers;
 using MitaDex.Data.IRepositories;
 using SQLite;
-using SQLiteNetExtensions.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -12,7 +12,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
-using MitaDex.Views.Shell;
 using Task = System.Threading.Tasks.Task;
 using TaskStatus = MitaDex.Enumerators.TaskStatus;
 

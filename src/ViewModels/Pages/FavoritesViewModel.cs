@@ -14,6 +14,8 @@ using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Task = System.Threading.Tasks.Task;
+using Location = MitaDex.Data.Entities.Location;
 
 namespace MitaDex.ViewModels.Pages
 {

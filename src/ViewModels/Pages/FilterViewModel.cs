@@ -13,6 +13,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using Task = System.Threading.Tasks.Task;
 
 namespace MitaDex.ViewModels.Pages
 {

@@ -1,4 +1,3 @@
-using MitaDex.Controls;
 using MitaDex.Data.Entities;
 using MitaDex.Enumerators;
 using MitaDex.Helpers;
@@ -10,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
+using Task = System.Threading.Tasks.Task;
 
 namespace MitaDex.ViewModels.Pages
 {

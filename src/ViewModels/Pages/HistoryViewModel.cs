@@ -1,6 +1,5 @@
 using MitaDex.Data.Entities;
 using MitaDex.Enumerators;
-using MitaDex.Exceptions;
 using MitaDex.Helpers;
 using MitaDex.Resources;
 using MitaDex.Services;
@@ -12,6 +11,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using TaskStatus = MitaDex.Enumerators.TaskStatus;
+using Task = System.Threading.Tasks.Task;
 
 namespace MitaDex.ViewModels.Pages
 {

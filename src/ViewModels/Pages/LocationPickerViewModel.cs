@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
+using Task = System.Threading.Tasks.Task;
 
 namespace MitaDex.ViewModels.Pages
 {

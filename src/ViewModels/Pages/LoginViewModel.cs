@@ -8,8 +8,6 @@ using Xamarin.Forms;
 using System.Collections.Generic;
 using System.Linq;
 using MitaDex.Data.DTOs;
-using MitaDex.Data.Entities.Enums;
-using MitaDex.Data.Entities.Parameters;
 using System.Net.Http;
 
 namespace MitaDex.ViewModels.Pages

@@ -1,5 +1,4 @@
 using MitaDex.Data.Entities;
-using MitaDex.Data.Entities.Enums;
 using MitaDex.Data.IRepositories;
 using MitaDex.Helpers;
 using MitaDex.Resources;
@@ -11,6 +10,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
+using Task = System.Threading.Tasks.Task;
 
 namespace MitaDex.ViewModels.Pages
 {

@@ -1,7 +1,6 @@
 using System;
 using Task = MitaDex.Data.Entities.Task;
 using Xamarin.Forms;
-using MitaDex.Views.Shell;
 
 namespace MitaDex.ViewModels.Templates
 {

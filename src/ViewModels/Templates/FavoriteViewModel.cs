@@ -1,6 +1,5 @@
 using System;
 using Xamarin.Forms;
-using MitaDex.Views.Shell;
 using MitaDex.Services;
 
 namespace MitaDex.ViewModels.Templates

@@ -2,7 +2,6 @@ using MitaDex.Models;
 using MitaDex.Services;
 using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
-using MitaDex.Views.Shell;
 using MitaDex.ViewModels.Templates;
 
 

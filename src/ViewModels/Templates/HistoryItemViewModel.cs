@@ -3,7 +3,6 @@ using MitaDex.Resources;
 using System;
 using Task = MitaDex.Data.Entities.Task;
 using Xamarin.Forms;
-using MitaDex.Views.Shell;
 using MitaDex.ViewModels.Templates;
 using MitaDex.Views.Pages;
 

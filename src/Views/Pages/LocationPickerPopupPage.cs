@@ -1,13 +1,12 @@
 using System;
 using MitaDex.Data.Entities;
 using MitaDex.Helpers;
-using MitaDex.Helpers.Commands;
 using MitaDex.ViewModels;
 using Rg.Plugins.Popup.Contracts;
 using System.Threading.Tasks;
-using MitaDex.Controllers.Managers;
 using MitaDex.Views.Pages.Bases;
 using Xamarin.Forms.Xaml;
+using Task = System.Threading.Tasks.Task;
 
 namespace MitaDex.Views.Pages
 {

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
+using Task = System.Threading.Tasks.Task;
 
 
 namespace MitaDex.Views.Pages

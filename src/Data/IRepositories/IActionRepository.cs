@@ -1,0 +1,6 @@
+namespace MitaDex.Data.IRepositories
+{
+    public interface IActionRepository : IAuditedRepository<Entities.Action>
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace MitaDex.Data.IRepositories
+{
+    public interface IFormQuestionRepository : IAuditedRepository<Entities.FormQuestion>
+    {
+    }
+}

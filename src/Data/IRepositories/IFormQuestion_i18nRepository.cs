@@ -1,0 +1,6 @@
+namespace MitaDex.Data.IRepositories
+{
+    public interface IFormQuestion_i18nRepository : IRepository<Entities.FormQuestion_i18n>
+    {
+    }
+}

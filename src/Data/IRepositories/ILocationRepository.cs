@@ -1,0 +1,6 @@
+namespace MitaDex.Data.IRepositories
+{
+    public interface ILocationRepository : IAuditedRepository<Entities.Location>
+    {
+    }
+}

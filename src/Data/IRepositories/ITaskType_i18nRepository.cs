@@ -1,0 +1,6 @@
+namespace MitaDex.Data.IRepositories
+{
+    public interface ITaskType_i18nRepository : IRepository<Entities.TaskType_i18n>
+    {
+    }
+}

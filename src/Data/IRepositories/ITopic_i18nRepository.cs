@@ -1,0 +1,6 @@
+namespace MitaDex.Data.IRepositories
+{
+    public interface ITopic_i18nRepository : IRepository<Entities.Topic_i18n>
+    {
+    }
+}
