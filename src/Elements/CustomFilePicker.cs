@@ -134,7 +134,7 @@ namespace MitaDex.Elements
                             else
                             {
                                 // The alert is not awaited, so the handler returns at once.
-                                _ = DialogService.AlertAsync("Captura não suportada neste aparelho.");
+                                DialogService.AlertAsync("Captura não suportada neste aparelho.");
                                 return;
                             }
                         }
@@ -144,7 +144,7 @@ namespace MitaDex.Elements
                                 results = await MediaPicker.CaptureVideoAsync();
                             else
                             {
-                                _ = DialogService.AlertAsync("Captura não suportada neste aparelho.");
+                                DialogService.AlertAsync("Captura não suportada neste aparelho.");
                                 return;
                             }
                         }

@@ -136,7 +136,7 @@ namespace MitaDex.Elements
 
                 });
 
-                ((o as View).BackgroundColor = this.SelectionBackgroundColor);
+                (o as View).BackgroundColor = this.SelectionBackgroundColor;
             }
         }
 

@@ -34,7 +34,7 @@ namespace MitaDex.Helpers
             }
             catch (Exception)
             {
-                _ = DialogService.AlertAsync(Resource.Translation.MessageErrorImage);
+                DialogService.AlertAsync(Resource.Translation.MessageErrorImage);
                 return null;
             }
         }
@@ -55,7 +55,7 @@ namespace MitaDex.Helpers
             }
             catch (Exception)
             {
-                _ = DialogService.AlertAsync(Resource.Translation.MessageErrorImage);
+                DialogService.AlertAsync(Resource.Translation.MessageErrorImage);
                 return null;
             }
         }

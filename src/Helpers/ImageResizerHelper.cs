@@ -35,7 +35,7 @@ namespace MitaDex.Helpers
             }
             catch (Exception)
             {
-                _ = DialogService.AlertAsync(Resource.Translation.MessageErrorImage);
+                DialogService.AlertAsync(Resource.Translation.MessageErrorImage);
                 return null;
             }
         }
@@ -52,7 +52,7 @@ namespace MitaDex.Helpers
             }
             catch (Exception)
             {
-                _ = DialogService.AlertAsync(Resource.Translation.MessageErrorImage);
+                DialogService.AlertAsync(Resource.Translation.MessageErrorImage);
                 return null;
             }
         }

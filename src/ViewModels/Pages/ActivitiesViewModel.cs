@@ -10,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 using Task = System.Threading.Tasks.Task;
 using TaskStatus = MitaDex.Enumerators.TaskStatus;

@@ -2,7 +2,6 @@ using MitaDex.Models;
 using MitaDex.Resources;
 using MitaDex.Services;
 using System;
-using Xamarin.CommunityToolkit.ObjectModel;
 using System.Threading.Tasks;
 using MitaDex.Helpers;
 using Xamarin.Essentials;

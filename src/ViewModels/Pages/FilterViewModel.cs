@@ -48,15 +48,15 @@ namespace MitaDex.ViewModels.Pages
         /// <summary>
         /// Each change to the form reloads the question list through OnFormSelected.
         /// </summary>
-        public string FormID { get => _formID; set { SetProperty(ref _formID, value, OnFormSelected); } }
+        public string FormID { get => _formID; set { SetProperty(ref _formID, value, onChanged: OnFormSelected); } }
 
-        public string QuestionID { get => _questionID; set { SetProperty(ref _questionID, value, OnQuestionSelected); } }
+        public string QuestionID { get => _questionID; set { SetProperty(ref _questionID, value, onChanged: OnQuestionSelected); } }
 
         /// <summary>
         /// A change to the answer also runs OnQuestionSelected, which rebuilds SelectedQuestion
         /// from QuestionID.
         /// </summary>
-        public string AnswerValue { get => _answerValue; set { SetProperty(ref _answerValue, value, OnQuestionSelected); } }
+        public string AnswerValue { get => _answerValue; set { SetProperty(ref _answerValue, value, onChanged: OnQuestionSelected); } }
 
         public string StatusID { get; set; }
         public string AdvancedFilterText { get => _advancedFilterText; set => SetProperty(ref _advancedFilterText, value); }

@@ -10,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 using MitaDex.Helpers;
 
@@ -291,7 +290,7 @@ namespace MitaDex.ViewModels.Pages
                     var referenceSection = FormHelper.OriginalSectionFromQuestionId(Form, a.FormQuestionId.GetValueOrDefault());
                     var referenceSectionID = Guid.Parse(a.SectionUniqueId);
                     sectionIdMapping[referenceSection.Id] = referenceSectionID;
-                    form2.FormSection.Add(FormHelper.CopySection(referenceSection, referenceSectionID, changeID: true));
+                    form2.FormSection.Add(FormHelper.CopySection(referenceSection, referenceSectionID, isEnabled: true));
 
                 });
 
@@ -314,14 +313,14 @@ namespace MitaDex.ViewModels.Pages
                         {
                             newSectionId = Guid.NewGuid();
                             sectionBefore = Form.FormSection.Find(originalSection => originalSection.Position == s.Position - 1).Id; ///Encontra a seção do Form original onde a special deveria ser posicionada
-                            form2.FormSection.Insert(form2.FormSection.IndexOf(form2.FormSection.Find(section => section.Id == sectionIdMapping[sectionBefore])) + 1, FormHelper.CopySection(s, newSectionId, changeID: true)); ///Encontra a seção onde deveria inserir a special (usa o mapeamento para encontrar o correspondente no form2) e insere
+                            form2.FormSection.Insert(form2.FormSection.IndexOf(form2.FormSection.Find(section => section.Id == sectionIdMapping[sectionBefore])) + 1, FormHelper.CopySection(s, newSectionId, isEnabled: true)); ///Encontra a seção onde deveria inserir a special (usa o mapeamento para encontrar o correspondente no form2) e insere
                             sectionIdMapping[s.Id] = newSectionId;
                         }
                         else
                         {
                             newSectionId = Guid.NewGuid();
                             // A section at position 0 has no predecessor and goes to the top.
-                            form2.FormSection.Insert(0, FormHelper.CopySection(s, newSectionId, changeID: true)); ///Posiciona special no topo do form2
+                            form2.FormSection.Insert(0, FormHelper.CopySection(s, newSectionId, isEnabled: true)); ///Posiciona special no topo do form2
                             sectionIdMapping[s.Id] = newSectionId;
                         }
 

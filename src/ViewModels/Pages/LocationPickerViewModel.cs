@@ -1,5 +1,6 @@
 using MitaDex.Data.Entities;
 using MitaDex.Helpers;
+using MitaDex.Services;
 using Rg.Plugins.Popup.Services;
 using System;
 using System.Collections.Generic;
@@ -105,7 +106,7 @@ namespace MitaDex.ViewModels.Pages
             else
             {
                 var userLocation = await App.Database.Locations.GetAsync(AppSettingsHelper.UserCompanyLocationId);
-                var parentList = userLocation.Code.GetParentLocationCodes();
+                var parentList = QueryHelper.GetParentLocationCodes(userLocation);
                 // Codes starting with the user's code are taken as the subtree, and parent codes
                 // as the ancestors up to the root.
                 var locationList = await App.Database.Locations.GetAllAsync(l => (l.Code.StartsWith(userLocation.Code) || parentList.Contains(l.Code)) && l.IsDeleted == false);
@@ -163,7 +164,7 @@ namespace MitaDex.ViewModels.Pages
                         List<string> parentList = new List<string>();
                         foreach (Location location in locations_filter)
                         {
-                            parentList = location.Code.GetParentLocationCodes();
+                            parentList = QueryHelper.GetParentLocationCodes(location);
                             fullLocation.AddRange(allLocations.Where(l => parentList.Contains(l.Code)));
 
                         }
@@ -188,7 +189,7 @@ namespace MitaDex.ViewModels.Pages
                         // With a search inside the restricted view, the candidates are limited to
                         // the user's subtree and its ancestors before matching by name.
                         var userLocation = await App.Database.Locations.GetAsync(AppSettingsHelper.UserCompanyLocationId);
-                        var parentList = userLocation.Code.GetParentLocationCodes();
+                        var parentList = QueryHelper.GetParentLocationCodes(userLocation);
                         var allLocations = await App.Database.Locations.GetAllAsync(l => (l.Code.StartsWith(userLocation.Code) || parentList.Contains(l.Code)) && l.IsDeleted == false);
 
                         locations_filter = allLocations.Where(l => l.Name != null && l.Name.ToLower().Contains(SearchText.ToLower())).ToList();
@@ -197,7 +198,7 @@ namespace MitaDex.ViewModels.Pages
                         List<string> filter_parentList = new List<string>();
                         foreach (Location location in locations_filter)
                         {
-                            filter_parentList = location.Code.GetParentLocationCodes();
+                            filter_parentList = QueryHelper.GetParentLocationCodes(location);
                             fullLocation.AddRange(allLocations.Where(l => filter_parentList.Contains(l.Code)));
 
                         }
@@ -209,7 +210,7 @@ namespace MitaDex.ViewModels.Pages
                     else
                     {
                         var userLocation = await App.Database.Locations.GetAsync(AppSettingsHelper.UserCompanyLocationId);
-                        var parentList = userLocation.Code.GetParentLocationCodes();
+                        var parentList = QueryHelper.GetParentLocationCodes(userLocation);
                         var locationList = await App.Database.Locations.GetAllAsync(l => l.Code.StartsWith(userLocation.Code) || parentList.Contains(l.Code));
                         userLocation.Children = locationList.BuildLocationTree(userLocation.Id);
                         var root = locationList.PathToRoot(userLocation);

@@ -1,6 +1,5 @@
 using MitaDex.Models;
 using MitaDex.Services;
-using Xamarin.CommunityToolkit.ObjectModel;
 using Xamarin.Forms;
 using MitaDex.ViewModels.Templates;
 

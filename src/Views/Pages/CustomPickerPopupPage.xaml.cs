@@ -1,6 +1,5 @@
 using MitaDex.Models;
 using MitaDex.ViewModels.Pages;
-using Rg.Plugins.Popup.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

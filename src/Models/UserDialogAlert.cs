@@ -1,0 +1,9 @@
+namespace MitaDex.Models
+{
+    public class UserDialogAlert
+    {
+        public string CancelButtonText { get; set; }
+
+        public string ConfirmButtonText { get; set; }
+    }
+}

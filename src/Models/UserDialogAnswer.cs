@@ -1,0 +1,7 @@
+namespace MitaDex.Models
+{
+    public class UserDialogAnswer
+    {
+        public bool Ok { get; set; }
+    }
+}
