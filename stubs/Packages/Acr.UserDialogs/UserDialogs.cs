@@ -41,17 +41,17 @@ namespace Acr.UserDialogs
         {
             public Task AlertAsync(string message, string title = null, string okText = null)
             {
-                Phone.Show($"[alert] {title}{(title == null ? "" : ": ")}{message} [{okText ?? "OK"}]");
+                Handset.Show($"[alert] {title}{(title == null ? "" : ": ")}{message} [{okText ?? "OK"}]");
                 return Task.CompletedTask;
             }
 
-            public void ShowLoading(string title = null, MaskType? maskType = null) => Phone.Loading = title ?? "";
+            public void ShowLoading(string title = null, MaskType? maskType = null) => Handset.Loading = title ?? "";
 
-            public void HideLoading() => Phone.Loading = null;
+            public void HideLoading() => Handset.Loading = null;
 
             public IDisposable Toast(ToastConfig config)
             {
-                Phone.Show($"[toast] {config.Message}");
+                Handset.Show($"[toast] {config.Message}");
                 return null;
             }
         }

@@ -37,7 +37,7 @@ namespace SignaturePad.Forms
         {
             if (!IsEnabled)
                 return;
-            var points = Phone.Ask("Sign: the points of a stroke, x,y x,y ...")?
+            var points = Handset.Ask("Sign: the points of a stroke, x,y x,y ...")?
                 .Split(' ', System.StringSplitOptions.RemoveEmptyEntries)
                 .Select(p => p.Split(','))
                 .Select(p => new SKPoint(float.Parse(p[0]), float.Parse(p[1])))

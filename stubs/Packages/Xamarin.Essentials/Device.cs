@@ -17,7 +17,7 @@ namespace Xamarin.Essentials
 
     public static class Connectivity
     {
-        public static NetworkAccess NetworkAccess => Phone.Online ? NetworkAccess.Internet : NetworkAccess.None;
+        public static NetworkAccess NetworkAccess => Handset.Online ? NetworkAccess.Internet : NetworkAccess.None;
     }
 
     public static class AppInfo
@@ -44,7 +44,7 @@ namespace Xamarin.Essentials
     {
         public static Task OpenAsync(string uri)
         {
-            Phone.Show($"[launcher opens] {uri}");
+            Handset.Show($"[launcher opens] {uri}");
             return Task.CompletedTask;
         }
     }
@@ -68,7 +68,7 @@ namespace Xamarin.Essentials
         /// <summary>The coordinates the person types, "latitude;longitude"; null when cancelled.</summary>
         public static Task<Location> GetLocationAsync(GeolocationRequest request, CancellationToken cancellationToken)
         {
-            var answer = Phone.Ask("GPS: latitude;longitude")?.Split(';');
+            var answer = Handset.Ask("GPS: latitude;longitude")?.Split(';');
             return Task.FromResult(answer?.Length == 2
                 ? new Location { Latitude = double.Parse(answer[0], CultureInfo.InvariantCulture), Longitude = double.Parse(answer[1], CultureInfo.InvariantCulture) }
                 : null);
@@ -111,7 +111,7 @@ namespace Xamarin.Essentials
         }
 
         internal static List<FileResult> Paths(string question)
-            => (Phone.Ask(question) ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+            => (Handset.Ask(question) ?? "").Split(';', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
                 .Select(path => new FileResult(path)).ToList();
     }
 

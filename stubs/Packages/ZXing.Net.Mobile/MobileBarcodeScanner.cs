@@ -13,7 +13,7 @@ namespace ZXing.Mobile
         /// <summary>Null when the person cancels.</summary>
         public Task<Result> Scan()
         {
-            var text = Phone.Ask("Scan: the text of the code the camera reads");
+            var text = Handset.Ask("Scan: the text of the code the camera reads");
             return Task.FromResult(string.IsNullOrEmpty(text) ? null : new Result(text, null, null, BarcodeFormat.QR_CODE));
         }
     }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace StandIns
 {
-    public static class Phone
+    public static class Handset
     {
         /// <summary>Lines shown by the dialogs, toasts, launcher and map since the phone last printed them.</summary>
         public static readonly List<string> Shown = new List<string>();

@@ -1,0 +1,166 @@
+// Stand-in for Xamarin.Forms' platform part (Android or iOS, not served here): the platform
+// services, a UI thread, the stored Application.Properties, a ticker, and the pages that a
+// renderer would realise.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.Json;
+using System.Threading;
+using System.Threading.Tasks;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+using StandIns;
+
+namespace StandIns.Phone
+{
+    /// <summary>
+    /// The UI thread: work posted to it waits in a queue until the main thread runs it.
+    /// </summary>
+    public class UiThread : SynchronizationContext
+    {
+        private readonly Queue<(SendOrPostCallback Callback, object State)> _queue = new Queue<(SendOrPostCallback, object)>();
+        private readonly int _threadId = Environment.CurrentManagedThreadId;
+
+        public bool IsCurrent => Environment.CurrentManagedThreadId == _threadId;
+
+        public override void Post(SendOrPostCallback callback, object state)
+        {
+            lock (_queue)
+            {
+                _queue.Enqueue((callback, state));
+                Monitor.PulseAll(_queue);
+            }
+        }
+
+        public override void Send(SendOrPostCallback callback, object state)
+        {
+            if (IsCurrent)
+                callback(state);
+            else
+            {
+                var done = new ManualResetEventSlim();
+                Post(s => { try { callback(s); } finally { done.Set(); } }, state);
+                done.Wait();
+            }
+        }
+
+        /// <summary>Runs the queued work until none has come for quietMs, or until timeout.</summary>
+        public void RunUntilQuiet(int quietMs, TimeSpan timeout, Func<bool> realise)
+        {
+            var end = DateTime.UtcNow + timeout;
+            while (DateTime.UtcNow < end)
+            {
+                (SendOrPostCallback Callback, object State) next;
+                lock (_queue)
+                {
+                    if (_queue.Count == 0 && !Monitor.Wait(_queue, quietMs))
+                    {
+                        if (realise())
+                            continue;
+                        return;
+                    }
+                    next = _queue.Dequeue();
+                }
+                try
+                {
+                    next.Callback(next.State);
+                }
+                catch (Exception ex)
+                {
+                    Handset.Show("[crash] " + ex);
+                }
+            }
+        }
+    }
+
+    public class PhonePlatform : IPlatformServices
+    {
+        private readonly UiThread _ui;
+
+        public PhonePlatform(UiThread ui) { _ui = ui; }
+
+        public bool IsInvokeRequired => !_ui.IsCurrent;
+
+        public OSAppTheme RequestedTheme => OSAppTheme.Light;
+
+        public string RuntimePlatform => "Phone";
+
+        public void BeginInvokeOnMainThread(Action action) => _ui.Post(_ => action(), null);
+
+        public Ticker CreateTicker() => new PhoneTicker(_ui);
+
+        public Assembly[] GetAssemblies() => AppDomain.CurrentDomain.GetAssemblies();
+
+        public string GetHash(string input) => GetMD5Hash(input);
+
+        public string GetMD5Hash(string input) => Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(input)));
+
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes)
+            => size switch { NamedSize.Micro => 10, NamedSize.Small => 12, NamedSize.Medium => 16, NamedSize.Large => 20, NamedSize.Title => 24, _ => 14 };
+
+        public Color GetNamedColor(string name) => Color.Default;
+
+        public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => throw new NotSupportedException();
+
+        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+
+        public void OpenUriAction(Uri uri) => Handset.Show($"[launcher opens] {uri}");
+
+        public void StartTimer(TimeSpan interval, Func<bool> callback)
+        {
+            Timer timer = null;
+            timer = new Timer(_ => _ui.Post(__ => { if (!callback()) timer.Dispose(); }, null), null, interval, interval);
+        }
+
+        public void QuitApplication() => Environment.Exit(0);
+
+        public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) => new SizeRequest(new Size(100, 20));
+    }
+
+    /// <summary>Animations finish at once.</summary>
+    public class PhoneTicker : Ticker
+    {
+        private readonly UiThread _ui;
+
+        public PhoneTicker(UiThread ui) { _ui = ui; }
+
+        protected override void EnableTimer() => _ui.Post(_ => SendFinish(), null);
+
+        protected override void DisableTimer() { }
+    }
+
+    public class SystemResources : ISystemResourcesProvider
+    {
+        public IResourceDictionary GetSystemResources() => new ResourceDictionary();
+    }
+
+    /// <summary>Application.Properties, kept as JSON in the app's data folder.</summary>
+    public class PropertiesStore : IDeserializer
+    {
+        private static string FilePath => Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "app.properties.json");
+
+        public Task<IDictionary<string, object>> DeserializePropertiesAsync()
+        {
+            IDictionary<string, object> values = new Dictionary<string, object>();
+            if (File.Exists(FilePath))
+                foreach (var (key, value) in JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)))
+                    values[key] = value;
+            return Task.FromResult(values);
+        }
+
+        public Task SerializePropertiesAsync(IDictionary<string, object> properties)
+        {
+            var values = new Dictionary<string, string>();
+            foreach (var (key, value) in properties)
+                values[key] = value?.ToString();
+            File.WriteAllText(FilePath, JsonSerializer.Serialize(values));
+            return Task.CompletedTask;
+        }
+    }
+
+    public class FormsLog : LogListener
+    {
+        public override void Warning(string category, string message) => Handset.Show($"[forms] {category}: {message}");
+    }
+}
