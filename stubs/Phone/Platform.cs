@@ -21,6 +21,7 @@ namespace StandIns.Phone
     {
         private readonly Queue<(SendOrPostCallback Callback, object State)> _queue = new Queue<(SendOrPostCallback, object)>();
         private readonly int _threadId = Environment.CurrentManagedThreadId;
+        private readonly int _idleBusyThreads = BusyThreads();
 
         public bool IsCurrent => Environment.CurrentManagedThreadId == _threadId;
 
@@ -45,7 +46,18 @@ namespace StandIns.Phone
             }
         }
 
-        /// <summary>Runs the queued work until none has come for quietMs, or until timeout.</summary>
+        /// <summary>The pool threads running work, which the app's awaited database and network work occupies.</summary>
+        private static int BusyThreads()
+        {
+            ThreadPool.GetMaxThreads(out int max, out _);
+            ThreadPool.GetAvailableThreads(out int available, out _);
+            return max - available;
+        }
+
+        /// <summary>
+        /// Runs the queued work until none has come for quietMs while no pool work is under way
+        /// and realise has nothing to do, or until timeout.
+        /// </summary>
         public void RunUntilQuiet(int quietMs, TimeSpan timeout, Func<bool> realise)
         {
             var end = DateTime.UtcNow + timeout;
@@ -56,7 +68,7 @@ namespace StandIns.Phone
                 {
                     if (_queue.Count == 0 && !Monitor.Wait(_queue, quietMs))
                     {
-                        if (realise())
+                        if (ThreadPool.PendingWorkItemCount > 0 || BusyThreads() > _idleBusyThreads || realise())
                             continue;
                         return;
                     }

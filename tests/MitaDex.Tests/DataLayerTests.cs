@@ -1,51 +1,51 @@
 using System;
 using System.Linq;
-using System.Threading.Tasks;
 using MitaDex.Data.Entities;
 using MitaDex.Data.Repositories;
 using MitaDex.Helpers;
 using Xunit;
-using Task = System.Threading.Tasks.Task;
 
 namespace MitaDex.Tests
 {
     public class DataLayerTests
     {
+        public DataLayerTests() => Session.NewDataFolder();
+
         [Fact]
-        public async Task Rows_go_in_are_updated_and_deleted_through_the_repositories()
+        public void Rows_go_in_are_updated_and_deleted_through_the_repositories()
         {
             AppSettingsHelper.UserId = "user-1";
             var database = new Database();
-            await database.CreateTablesAsync();
-            var tables = await database._database.QueryScalarsAsync<string>("select name from sqlite_master where type = 'table'");
+            database.CreateTablesAsync().Wait();
+            var tables = database._database.QueryScalarsAsync<string>("select name from sqlite_master where type = 'table'").Result;
             Assert.Equal(42, tables.Count);
 
             var topic = new Topic { Id = Guid.NewGuid(), Name = "Safety" };
-            await database.Topics.InsertAsync(topic);
-            var stored = await database.Topics.GetAsync(topic.Id);
+            database.Topics.InsertAsync(topic).Wait();
+            var stored = database.Topics.GetAsync(topic.Id).Result;
             Assert.Equal("Safety", stored.Name);
             Assert.Equal("user-1", stored.InsertUser);
 
             stored.Name = "Health";
-            await database.Topics.UpdateAsync(stored);
-            Assert.Equal("Health", (await database.Topics.GetAsync(topic.Id.ToString())).Name);
+            database.Topics.UpdateAsync(stored).Wait();
+            Assert.Equal("Health", database.Topics.GetAsync(topic.Id.ToString()).Result.Name);
 
-            await database.Topics.DeleteAllAsync(new[] { stored }.ToList());
-            Assert.Null(await database.Topics.GetAsync(topic.Id));
+            database.Topics.DeleteAllAsync(new[] { stored }.ToList()).Wait();
+            Assert.Null(database.Topics.GetAsync(topic.Id).Result);
         }
 
         [Fact]
-        public async Task GetAllWithChildrenAsync_loads_each_answer_with_its_question()
+        public void GetAllWithChildrenAsync_loads_each_answer_with_its_question()
         {
             var database = new Database();
-            await database.CreateTablesAsync();
+            database.CreateTablesAsync().Wait();
             var question = new FormQuestion { Id = Guid.NewGuid(), Text = "Name?" };
-            await database.FormQuestions.InsertAsync(question);
+            database.FormQuestions.InsertAsync(question).Wait();
             var sent = new FormTaskAnswer { Id = Guid.NewGuid(), FormQuestionId = question.Id, Value = "Ana", Synced = true };
             var pending = new FormTaskAnswer { Id = Guid.NewGuid(), FormQuestionId = question.Id, Value = "Bia", Synced = false };
-            await database.FormTaskAnswers.InsertAllAsync(new[] { sent, pending }.ToList());
+            database.FormTaskAnswers.InsertAllAsync(new[] { sent, pending }.ToList()).Wait();
 
-            var answers = await database.FormTaskAnswers.GetAllWithChildrenAsync(e => !e.IsDeleted && !e.Synced);
+            var answers = database.FormTaskAnswers.GetAllWithChildrenAsync(e => !e.IsDeleted && !e.Synced).Result;
 
             var answer = Assert.Single(answers);
             Assert.Equal("Bia", answer.Value);
