@@ -266,12 +266,12 @@ namespace StandIns.Phone
                     var list = (ListView)owner;
                     list.NotifyRowTapped(list.TemplatedItems.IndexOf(cell), cell);
                     break;
+                case IMenuItemController menu:
+                    menu.Activate();
+                    break;
                 case ShellItem item:
                     Shell.FlyoutIsPresented = false;
                     Shell.CurrentItem = item;
-                    break;
-                case MenuItem menu:
-                    ((IMenuItemController)menu).Activate();
                     break;
                 case Span span:
                     foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())

@@ -49,7 +49,11 @@ namespace MitaDex.Tests
         }
 
         /// <summary>Starts the app anew on the phone, as a person reopening it.</summary>
-        public void Restart() => Phone = Phone.Start(() => new App());
+        public void Restart()
+        {
+            Phone = Phone.Start(() => new App());
+            Screen();
+        }
 
         /// <summary>Types into the login page's entries and taps Sign in.</summary>
         public string SignIn(string login, string password, string tenant)
@@ -76,17 +80,26 @@ namespace MitaDex.Tests
 
         public string Screen() => Last = Phone.Render();
 
-        /// <summary>The number the screen gives the first line holding text.</summary>
+        /// <summary>
+        /// The number that the last screen gives the first line holding text, or else the nearest
+        /// numbered line above it (the tile or list item that holds the text).
+        /// </summary>
         public int Number(string text)
         {
-            var line = Screen().Split('\n').First(l => l.Contains(text) && l.TrimStart().StartsWith("["));
-            return int.Parse(line.TrimStart().Substring(1, line.TrimStart().IndexOf(']') - 1));
+            var lines = Last.Split('\n').Select(l => l.TrimStart()).ToList();
+            var at = lines.FindIndex(l => l.Contains(text));
+            var numbered = lines.Take(at + 1).Last(l => l.StartsWith("["));
+            return int.Parse(numbered.Substring(1, numbered.IndexOf(']') - 1));
         }
+
+        /// <summary>Taps the control that Number finds for text.</summary>
+        public string Tap(string text) => Do($"tap {Number(text)}");
 
         public T ViewModel<T>() => (T)Phone.CurrentPage.BindingContext;
 
         public void Dispose()
         {
+            Phone?.Settle();
             System.Threading.SynchronizationContext.SetSynchronizationContext(null);
             Xamarin.Forms.Application.ClearCurrent();
             Server.StopAsync().GetAwaiter().GetResult();
