@@ -80,9 +80,9 @@ namespace MitaDex.Elements
 
                 if(viewModel.FileStreams != null)
                 {
-                    // Stored data is read as a JSON array of base64 strings; only the first entry
-                    // is shown.
-                    List<String> fileStreams = JsonConvert.DeserializeObject<List<String>>(viewModel.FileStreams);
+                    // Stored data is the bare base64 that the save above writes, or a JSON array
+                    // of base64 strings of which only the first entry is shown.
+                    List<String> fileStreams = viewModel.FileStreams.StartsWith("[") ? JsonConvert.DeserializeObject<List<String>>(viewModel.FileStreams) : new List<String> { viewModel.FileStreams };
                     MemoryStream mstream = new MemoryStream(System.Convert.FromBase64String(fileStreams[0]));
 
 

@@ -94,10 +94,10 @@ namespace MitaDex.Helpers
                         };
                         ((NullableDatePicker)field).SetBinding(NullableDatePicker.NullableDateProperty, "Value");
                         ((NullableDatePicker)field).SetBinding(NullableDatePicker.IsEnabledProperty, "IsEnabled");
-                        // A saved date must use the exact pattern dd/MM/yyyy HH:mm:ss, for example
-                        // 05/03/2024 14:30:00; any other shape throws.
+                        // A saved date has the pattern the submits store, dd/MM/yyyy, for example
+                        // 05/03/2024; any other shape throws.
                         if (viewModel.Value != null)
-                            ((NullableDatePicker)field).NullableDate = DateTime.ParseExact(viewModel.Value, "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+                            ((NullableDatePicker)field).NullableDate = DateTime.ParseExact(viewModel.Value, "dd/MM/yyyy", System.Globalization.CultureInfo.InvariantCulture);
 
                         break;
                     /* time */

@@ -183,7 +183,7 @@ namespace MitaDex.ViewModels.Pages
             FilterHelper.IsFiltered = false;
             // Clears every shared filter value before going back, so the previous page runs
             // unfiltered.
-            Shell.Current.GoToAsync($"..?", true);
+            Shell.Current.GoToAsync($"..?{nameof(LocationID)}=&{nameof(StatusID)}=&{nameof(FilterHistoryID)}=", true);
         }
 
         private void OnCloseClicked()

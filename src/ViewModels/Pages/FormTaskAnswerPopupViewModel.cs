@@ -145,11 +145,9 @@ namespace MitaDex.ViewModels.Pages
                                     task.FormTaskAnswer.Add(formTaskAnswer);
                                 }
                             }
-
+                            questionIndex++;
                         }
-
-
-
+                        sectionIndex++;
                     }
 
                     // The task row is written first, then matched answers are updated and the
@@ -191,6 +189,8 @@ namespace MitaDex.ViewModels.Pages
                         DialogService.HideLoading();
                     }
 
+                    // Closes only after a successful save, the way Close does.
+                    OnCloseClicked();
                 }
 
             }
@@ -199,12 +199,6 @@ namespace MitaDex.ViewModels.Pages
                 DialogService.ShowError(Resources.Translation.ErrorMessage);
                 App.Trace(e.StackTrace);
             }
-
-
-
-            // This runs whatever the outcome, including after an exception, a failed validation or
-            // when editing is disabled.
-            await Shell.Current.GoToAsync("..");
         }
 
         List<FormSectionViewModel> LinkedSections = new List<FormSectionViewModel>();

@@ -101,7 +101,7 @@ namespace MitaDex.ViewModels.Pages
                 try
                 {
                     IsBusy = true;
-                    // Without EditEnabled nothing is saved, but the page still navigates back.
+                    // Without EditEnabled nothing is saved and the page stays.
                     if (ValidateRequiredFields() && EditEnabled)
                     {
                         DialogService.ShowLoading(Translation.Wait + Translation.Ellipsis);
@@ -204,7 +204,9 @@ namespace MitaDex.ViewModels.Pages
                                         task.FormTaskAnswer.Add(formTaskAnswer);
                                     }
                                 }
+                                questionIndex++;
                             }
+                            sectionIndex++;
                         }
 
                         // The task row is saved before its answers.
@@ -234,6 +236,9 @@ namespace MitaDex.ViewModels.Pages
                             }
                             DialogService.HideLoading();
                         }
+
+                        // The page closes only after a successful save.
+                        await Xamarin.Forms.Shell.Current.GoToAsync("..", true);
                     }
                 }
                 catch (Exception er)
@@ -246,9 +251,6 @@ namespace MitaDex.ViewModels.Pages
                     IsBusy = false;
                 }
             }
-            // Runs every time, including when validation fails or the save throws. Fields flagged
-            // as errors are left behind.
-            await Xamarin.Forms.Shell.Current.GoToAsync("..", true);
         }
 
         public FormTaskAnswerViewModel()
@@ -302,6 +304,7 @@ namespace MitaDex.ViewModels.Pages
                 Form = OriginalForm;
                 FormId = OriginalForm.Id.ToString();
 
+                LinkedSections.Clear();
                 foreach (var t in Form.FormSection)
                 {
                     // Linked sections are kept as templates. loadLinkedSection copies them into
