@@ -211,6 +211,8 @@ namespace StandIns.Phone
                         PopupNavigation.Instance.PopAsync();
                     else if (Shell.Navigation.ModalStack.Count > 0)
                         Shell.Navigation.PopModalAsync();
+                    else if (Shell.GetBackButtonBehavior(CurrentPage)?.Command is System.Windows.Input.ICommand back)
+                        back.Execute(Shell.GetBackButtonBehavior(CurrentPage).CommandParameter);
                     else
                         Shell.SendBackButtonPressed();
                     break;

@@ -78,6 +78,14 @@ namespace MitaDex.Tests
 
         public string Last { get; private set; }
 
+        /// <summary>Lets time pass (the lists search after a pause), then shows the screen.</summary>
+        public string Wait(int milliseconds)
+        {
+            System.Threading.Thread.Sleep(milliseconds);
+            Phone.Settle();
+            return Screen();
+        }
+
         public string Screen() => Last = Phone.Render();
 
         /// <summary>
