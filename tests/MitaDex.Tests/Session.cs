@@ -70,6 +70,7 @@ namespace MitaDex.Tests
         {
             foreach (var command in commands)
             {
+                _typed |= command.StartsWith("type");
                 Phone.Do(command);
                 Last = Screen();
             }
@@ -77,6 +78,8 @@ namespace MitaDex.Tests
         }
 
         public string Last { get; private set; }
+
+        private bool _typed;
 
         /// <summary>Lets time pass (the lists search after a pause), then shows the screen.</summary>
         public string Wait(int milliseconds)
@@ -107,6 +110,10 @@ namespace MitaDex.Tests
 
         public void Dispose()
         {
+            // The lists search two seconds after the last key; that search ends here, not in the
+            // next test.
+            if (_typed)
+                Wait(2100);
             Phone?.Settle();
             System.Threading.SynchronizationContext.SetSynchronizationContext(null);
             Xamarin.Forms.Application.ClearCurrent();
