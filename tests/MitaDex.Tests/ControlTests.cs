@@ -88,6 +88,9 @@ namespace MitaDex.Tests
             Assert.Equal("71000000-0000-0000-0000-000000000002", Question("Equipamento").Value);
 
             _session.Do($"tap {_session.Number("Acompanhante") + 1}");
+            // The list skips its first search, which a platform's first text report would take.
+            _session.Do("type 1 b");
+            _session.Wait(2500);
             _session.Do("type 1 bru");
             var list = _session.Wait(2500);
             Assert.Contains("Bruno Lima", list);
