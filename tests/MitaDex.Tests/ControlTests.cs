@@ -76,13 +76,18 @@ namespace MitaDex.Tests
         [Fact]
         public void Location_tree_and_user_pickers_choose_through_their_popups()
         {
-            _session.Do("tap 13", "tap 2", "tap 3");
+            var tree = _session.Do("tap 13", "tap 2", "tap 3");
+            Assert.Contains("Campinas", tree);
+            Assert.DoesNotContain("Rio de Janeiro", tree);
             _session.Tap("Selecionar");
             Assert.Equal("30000000-0000-0000-0000-000000000002", Question("Local inspecionado").Value);
+            _session.Do("tap 14");
+            Assert.Null(Question("Local inspecionado").Value);
 
             _session.Do("tap 20");
             var popup = _session.Do("tap 2");
             Assert.Contains("Bombas", popup);
+            Assert.DoesNotContain("Válvulas", popup);
             _session.Tap("Bombas");
             _session.Tap("Selecionar");
             Assert.Equal("71000000-0000-0000-0000-000000000002", Question("Equipamento").Value);
