@@ -114,6 +114,10 @@ namespace MitaDex.Tests
             var screen = session.Tap("Formulários favoritos");
             Assert.Contains("Inspeção de campo", screen);
             Assert.Contains("... | Brasil | São Paulo", screen);
+            session.Do("type 1 nada");
+            Assert.DoesNotContain("Inspeção de campo", session.Wait(1500));
+            session.Do("type 1 inspe");
+            Assert.Contains("Inspeção de campo", session.Wait(1500));
 
             Assert.StartsWith("== FormPage", session.Do("tap 2"));
         }
