@@ -29,7 +29,7 @@ namespace StandIns.Phone
         public static Phone Start(Func<Application> createApp)
         {
             var phone = new Phone();
-            SynchronizationContextHelper.Set(phone.Ui);
+            System.Threading.SynchronizationContext.SetSynchronizationContext(phone.Ui);
             Device.PlatformServices = new PhonePlatform(phone.Ui);
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
             DependencyService.Register<IDeserializer, PropertiesStore>();
@@ -288,10 +288,5 @@ namespace StandIns.Phone
 
         private static void Focus(VisualElement element, bool focused)
             => ((IElementController)element).SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, focused);
-    }
-
-    internal static class SynchronizationContextHelper
-    {
-        public static void Set(System.Threading.SynchronizationContext context) => System.Threading.SynchronizationContext.SetSynchronizationContext(context);
     }
 }
