@@ -114,6 +114,19 @@ namespace MitaDex.Tests
         }
 
         [Fact]
+        public void An_ad_hoc_form_from_new_ad_hoc_saves_and_closes_back_to_the_list()
+        {
+            using var session = new Session();
+            session.Do("tap 1");
+            session.Tap("Inspeção de campo");
+            session.Do("type 4 Ana Souza", "tap 2", "tap 2", "tap 3", "tap 4");
+            session.Tap("Selecionar");
+
+            Assert.StartsWith("== FormAdHocsPage", session.Tap("Terminar atividade"));
+            Assert.Single(App.Database.Tasks.GetAllAsync(t => t.Name == "Inspeção de campo").Result);
+        }
+
+        [Fact]
         public void An_ad_hoc_form_submitted_offline_stays_local_and_goes_up_at_the_next_sync()
         {
             using var session = new Session();
