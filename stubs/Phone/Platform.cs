@@ -3,6 +3,7 @@
 // renderer would realise.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Text.Json;
@@ -17,13 +18,56 @@ namespace StandIns.Phone
     /// <summary>
     /// The UI thread: work posted to it waits in a queue until the main thread runs it.
     /// </summary>
-    public class UiThread : SynchronizationContext
+    public class UiThread : SynchronizationContext, IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
     {
         private readonly Queue<(SendOrPostCallback Callback, object State)> _queue = new Queue<(SendOrPostCallback, object)>();
         private readonly int _threadId = Environment.CurrentManagedThreadId;
-        private readonly int _idleBusyThreads = BusyThreads();
+
+        /// <summary>The busy pool threads when the app does nothing: the fewest seen.</summary>
+        private static int _idleBusyThreads = int.MaxValue;
+
+        /// <summary>The app's async void methods (handlers, commands) and HTTP requests under way.</summary>
+        private int _running;
+
+        /// <summary>The phone's UI thread now; the HTTP requests count on it.</summary>
+        private static UiThread _current;
+
+        public UiThread()
+        {
+            for (int i = 0; i < 20; i++, Thread.Sleep(5))
+                _idleBusyThreads = Math.Min(_idleBusyThreads, BusyThreads());
+            if (Interlocked.Exchange(ref _current, this) == null)
+                DiagnosticListener.AllListeners.Subscribe(this);
+        }
 
         public bool IsCurrent => Environment.CurrentManagedThreadId == _threadId;
+
+        public override void OperationStarted() => Interlocked.Increment(ref _running);
+
+        public override void OperationCompleted()
+        {
+            Interlocked.Decrement(ref _running);
+            Post(_ => { }, null);
+        }
+
+        void IObserver<DiagnosticListener>.OnNext(DiagnosticListener listener)
+        {
+            if (listener.Name == "HttpHandlerDiagnosticListener")
+                listener.Subscribe(this);
+        }
+
+        void IObserver<KeyValuePair<string, object>>.OnNext(KeyValuePair<string, object> e)
+        {
+            if (e.Key.EndsWith("HttpRequestOut.Start"))
+                _current.OperationStarted();
+            else if (e.Key.EndsWith("HttpRequestOut.Stop"))
+                _current.OperationCompleted();
+        }
+
+        void IObserver<DiagnosticListener>.OnCompleted() { }
+        void IObserver<DiagnosticListener>.OnError(Exception error) { }
+        void IObserver<KeyValuePair<string, object>>.OnCompleted() { }
+        void IObserver<KeyValuePair<string, object>>.OnError(Exception error) { }
 
         public override void Post(SendOrPostCallback callback, object state)
         {
@@ -55,8 +99,9 @@ namespace StandIns.Phone
         }
 
         /// <summary>
-        /// Runs the queued work until none has come for quietMs while no pool work is under way
-        /// and realise has nothing to do, or until timeout.
+        /// Runs the queued work until none has come for quietMs while none of the app's async
+        /// void methods or requests, no pool work is under way and realise has nothing to do, or
+        /// until timeout.
         /// </summary>
         public void RunUntilQuiet(int quietMs, TimeSpan timeout, Func<bool> realise)
         {
@@ -68,7 +113,9 @@ namespace StandIns.Phone
                 {
                     if (_queue.Count == 0 && !Monitor.Wait(_queue, quietMs))
                     {
-                        if (ThreadPool.PendingWorkItemCount > 0 || BusyThreads() > _idleBusyThreads || realise())
+                        int busy = BusyThreads();
+                        _idleBusyThreads = Math.Min(_idleBusyThreads, busy);
+                        if (_running > 0 || ThreadPool.PendingWorkItemCount > 0 || busy > _idleBusyThreads || realise())
                             continue;
                         return;
                     }

@@ -99,6 +99,8 @@ namespace MitaDex.Tests
         {
             var lines = Last.Split('\n').Select(l => l.TrimStart()).ToList();
             var at = lines.FindIndex(l => l.Contains(text));
+            if (at < 0)
+                throw new Xunit.Sdk.XunitException($"\"{text}\" is not on the screen:\n{Last}");
             var numbered = lines.Take(at + 1).Last(l => l.StartsWith("["));
             return int.Parse(numbered.Substring(1, numbered.IndexOf(']') - 1));
         }
