@@ -47,6 +47,7 @@ namespace StandIns.Phone
         public override void OperationCompleted()
         {
             Interlocked.Decrement(ref _running);
+            // Wakes the queue, so a whole quiet spell follows the end before the app counts as quiet.
             Post(_ => { }, null);
         }
 
