@@ -226,7 +226,8 @@ namespace MitaDex.Elements
         /// <summary>
         /// Value is a JSON list of names and FileStreams an optional JSON list of Base64 data. When
         /// streams exist, names are read by stream position, so names must be at least as long.
-        /// Without streams, labels show the name only.
+        /// Without streams, labels show the name only. The restored names and contents join the
+        /// lists, so removing and adding files keep them.
         /// </summary>
         public void SetFromViewModel(FormQuestionViewModel viewModel)
         {
@@ -244,6 +245,8 @@ namespace MitaDex.Elements
                 {
                     for (int i = 0; i < streams.Count; i++)
                     {
+                        Streams.Add(streams[i]);
+                        FileNames.Add(filesName[i]);
                         this.Children.Add(new CustomFileLabel(filesName[i], OnCloseClicked, FileType, streams[i]));
                     }
                 }
@@ -251,6 +254,7 @@ namespace MitaDex.Elements
                 {
                     foreach (var fileName in filesName)
                     {
+                        FileNames.Add(fileName);
                         this.Children.Add(new CustomFileLabel(fileName, OnCloseClicked));
                     }
                 }

@@ -14,7 +14,9 @@ namespace MitaDex.Services
     {
         public byte[] CompressImage(byte[] imageData, int compressionPercentage)
         {
-            using (var bitmap = SKBitmap.Decode(imageData))
+            // SKBitmap.Decode throws for data that no codec reads; SKCodec.Create returns null.
+            using (var codec = SKCodec.Create(new SKMemoryStream(imageData)))
+            using (var bitmap = codec == null ? null : SKBitmap.Decode(codec))
             {
                 if (bitmap == null)
                     return imageData;

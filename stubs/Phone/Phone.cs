@@ -134,7 +134,7 @@ namespace StandIns.Phone
 
         private string Describe(Element element)
         {
-            string enabled = element is VisualElement v && !v.IsEnabled ? " (disabled)" : "";
+            string enabled = Disabled(element) ? " (disabled)" : "";
             switch (element)
             {
                 case Entry entry:
@@ -177,6 +177,15 @@ namespace StandIns.Phone
             }
         }
 
+        /// <summary>A disabled layout takes the touches of the controls inside it, as the platforms' renderers do.</summary>
+        private static bool Disabled(Element element)
+        {
+            for (; element != null; element = element.Parent)
+                if (element is VisualElement visual && !visual.IsEnabled)
+                    return true;
+            return false;
+        }
+
         private static bool Tappable(View view) => view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
         /// <summary>Carries out one command and lets the app settle; false for quit.</summary>
@@ -190,6 +199,11 @@ namespace StandIns.Phone
             if (words.Length > 1 && int.TryParse(words[1], out int n) && n >= 1 && n <= _controls.Count)
                 (control, owner) = _controls[n - 1];
             string argument = words.Length > 2 ? words[2] : "";
+            if (owner != null && Disabled(owner))
+            {
+                Handset.Show($"[phone] {words[1]} is disabled");
+                return true;
+            }
 
             switch (words[0])
             {
