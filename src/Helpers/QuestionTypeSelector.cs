@@ -127,12 +127,11 @@ namespace MitaDex.Helpers
                             BindingContext = viewModel
                         };
                         ((CustomDateTimePicker)field).SetBinding(NullableTimePicker.IsEnabledProperty, "IsEnabled");
-                        // With a saved value the picker is set once from the parsed date and left
-                        // unbound; only an empty question binds DateTime to Value.
+                        // Bound first, as the date case: a saved value, dd/MM/yyyy HH:mm:ss, is then
+                        // set, and the binding writes it back in the form the submits parse.
+                        ((CustomDateTimePicker)field).SetBinding(CustomDateTimePicker.DateTimeProperty, "Value");
                         if (viewModel.Value != null)
                             ((CustomDateTimePicker)field).DateTime = DateTime.ParseExact(viewModel.Value, "dd/MM/yyyy HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
-                        else
-                            ((CustomDateTimePicker)field).SetBinding(CustomDateTimePicker.DateTimeProperty, "Value");
                         break;
                     /* currency */
                     case "currency":
@@ -266,6 +265,7 @@ namespace MitaDex.Helpers
                             BindingContext = viewModel
                         };
                         ((Switch)field).SetBinding(Switch.IsToggledProperty, "Value");
+                        ((Switch)field).SetBinding(Switch.IsEnabledProperty, "IsEnabled");
                         break;
                     /* select pre-configured */
                     case "select":
