@@ -75,6 +75,7 @@ namespace MitaDex.ViewModels.Pages
                     task.LocationId = AnswerLocationId;
 
                     List<FormTaskAnswer> answersToUpdate = new List<FormTaskAnswer>();
+                    List<FormTaskAnswer> answersToInsert = new List<FormTaskAnswer>();
 
 
                     int sectionIndex = 0;
@@ -126,8 +127,10 @@ namespace MitaDex.ViewModels.Pages
                                 // Answers are matched on question and section unique id, so the
                                 // same question in a repeated section is a separate answer. A
                                 // match keeps its stored Id and InsertUser, goes to the update
-                                // list, and leaves task.FormTaskAnswer. The answers still in that
-                                // list after the loops are the ones passed to InsertAllAsync.
+                                // list, and leaves task.FormTaskAnswer; a new one goes to the
+                                // insert list. The saved answers still in task.FormTaskAnswer
+                                // after the loops were cleared or lost their section, and are
+                                // deleted.
                                 FormTaskAnswer answer = Task.FormTaskAnswer.Find(a =>
                                         a.FormQuestionId == formTaskAnswer.FormQuestionId &&
                                             a.SectionUniqueId == formTaskAnswer.SectionUniqueId);
@@ -142,7 +145,7 @@ namespace MitaDex.ViewModels.Pages
                                 }
                                 else
                                 {
-                                    task.FormTaskAnswer.Add(formTaskAnswer);
+                                    answersToInsert.Add(formTaskAnswer);
                                 }
                             }
                             questionIndex++;
@@ -150,15 +153,20 @@ namespace MitaDex.ViewModels.Pages
                         sectionIndex++;
                     }
 
-                    // The task row is written first, then matched answers are updated and the
-                    // remaining ones inserted.
+                    // The task row is written first, then matched answers are updated, the
+                    // unmatched saved ones deleted and the new ones inserted.
                     await App.Database.Tasks.UpdateAsync(task);
 
                     if (answersToUpdate.Count > 0)
                         await App.Database.FormTaskAnswers.UpdateAllAsync(answersToUpdate);
 
                     if (task.FormTaskAnswer.Count > 0)
-                        await App.Database.FormTaskAnswers.InsertAllAsync(task.FormTaskAnswer);
+                        await App.Database.FormTaskAnswers.DeleteAllAsync(task.FormTaskAnswer);
+
+                    if (answersToInsert.Count > 0)
+                        await App.Database.FormTaskAnswers.InsertAllAsync(answersToInsert);
+
+                    task.FormTaskAnswer = answersToUpdate.Concat(answersToInsert).ToList();
 
                     DialogService.HideLoading();
 
@@ -167,7 +175,7 @@ namespace MitaDex.ViewModels.Pages
 
                         DialogService.ShowLoading($"{Resources.Translation.SyncData}{Resources.Translation.Ellipsis}");
                         // Answers go to the server before the files. The file list is taken from
-                        // answers still held in task.FormTaskAnswer whose question is a file type.
+                        // the answers this submit saved whose question is a file type.
                         await SyncService.SendDataToServerAsync();
 
                         var answers = task.FormTaskAnswer

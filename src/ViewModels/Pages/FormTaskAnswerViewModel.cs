@@ -111,6 +111,7 @@ namespace MitaDex.ViewModels.Pages
                         task.Status = Enumerators.TaskStatus.Done.ToString();
                         task.LocationId = AnswerLocationId;
                         List<FormTaskAnswer> answersToUpdate = new List<FormTaskAnswer>();
+                        List<FormTaskAnswer> answersToInsert = new List<FormTaskAnswer>();
 
                         int sectionIndex = 0;
                         foreach (var sectionViewModel in Sections)
@@ -172,13 +173,15 @@ namespace MitaDex.ViewModels.Pages
                                         {
                                             // For a treeview marked originOfInformation, the form
                                             // link moves from the previously answered tree item to
-                                            // the newly chosen one. This relies on a previous
-                                            // answer and both items existing. Otherwise a null
-                                            // dereference reaches the catch.
+                                            // the newly chosen one. On a first answer, or without
+                                            // the old item, only the new item is linked.
                                             var oldAnswer = task.FormTaskAnswer.Where(e => e.FormQuestionId == question.Question.Id).FirstOrDefault();
-                                            var listtreeOld = await App.Database.ListTreeItems.AsQueryable().Where(e => e.Id.ToLower() == oldAnswer.Value.ToLower()).FirstOrDefaultAsync();
-                                            listtreeOld.FormId = null;
-                                            await App.Database.ListTreeItems.UpdateAsync(listtreeOld);
+                                            var listtreeOld = oldAnswer == null ? null : await App.Database.ListTreeItems.AsQueryable().Where(e => e.Id.ToLower() == oldAnswer.Value.ToLower()).FirstOrDefaultAsync();
+                                            if (listtreeOld != null)
+                                            {
+                                                listtreeOld.FormId = null;
+                                                await App.Database.ListTreeItems.UpdateAsync(listtreeOld);
+                                            }
                                             var listtree = await App.Database.ListTreeItems.AsQueryable().Where(e => e.Id.ToLower() == formTaskAnswer.Value.ToLower()).FirstOrDefaultAsync();
                                             listtree.FormId = Guid.Parse(FormId);
                                             await App.Database.ListTreeItems.UpdateAsync(listtree);
@@ -187,9 +190,10 @@ namespace MitaDex.ViewModels.Pages
 
                                     // Answers match on question plus section instance. A matched
                                     // answer keeps its Id and InsertUser, goes to the update list,
-                                    // and leaves task.FormTaskAnswer. After the loop that list
-                                    // holds only unmatched answers, and all of them go to
-                                    // InsertAllAsync.
+                                    // and leaves task.FormTaskAnswer; a new one goes to the insert
+                                    // list. After the loop task.FormTaskAnswer holds only the saved
+                                    // answers that no question matched (cleared, or their section
+                                    // removed), and they are deleted.
                                     FormTaskAnswer answer = Task.FormTaskAnswer.Find(a => a.FormQuestionId == formTaskAnswer.FormQuestionId && a.SectionUniqueId == formTaskAnswer.SectionUniqueId);
                                     if (answer != null)
                                     {
@@ -201,7 +205,7 @@ namespace MitaDex.ViewModels.Pages
                                     }
                                     else
                                     {
-                                        task.FormTaskAnswer.Add(formTaskAnswer);
+                                        answersToInsert.Add(formTaskAnswer);
                                     }
                                 }
                                 questionIndex++;
@@ -214,16 +218,18 @@ namespace MitaDex.ViewModels.Pages
                         if(answersToUpdate.Count > 0)
                             await App.Database.FormTaskAnswers.UpdateAllAsync(answersToUpdate);
                         if (task.FormTaskAnswer.Count > 0)
-                            await App.Database.FormTaskAnswers.InsertAllAsync(task.FormTaskAnswer);
+                            await App.Database.FormTaskAnswers.DeleteAllAsync(task.FormTaskAnswer);
+                        if (answersToInsert.Count > 0)
+                            await App.Database.FormTaskAnswers.InsertAllAsync(answersToInsert);
+                        task.FormTaskAnswer = answersToUpdate.Concat(answersToInsert).ToList();
                         DialogService.HideLoading();
 
                         if (await HasInternetAccess())
                         {
                             DialogService.ShowLoading(Translation.SyncData + Translation.Ellipsis);
                             await SyncService.SendDataToServerAsync(false);
-                            // File answers are chosen from task.FormTaskAnswer after the loop, so
-                            // only answers in that list are uploaded. File contents go up after
-                            // the data sync.
+                            // The files of the answers this submit saved, new or updated, go up
+                            // after the data sync.
                             var answers = task.FormTaskAnswer.Where(a => Sections.Any(s => s.Questions.Any(q => q.Question.Id == a.FormQuestionId && Tools.isFileType(q.Question.QuestionType.Code)))).ToList();
                             if (answers.Count > 0)
                             {
