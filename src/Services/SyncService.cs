@@ -351,8 +351,11 @@ namespace MitaDex.Services
                     IEnumerable<string> idsSubs = entityIDs.Skip(skip).Take(take);
                     // The query result is awaited synchronously through .Result inside this async
                     // method.
-                    IEnumerable<string> entityIDsToUpdate = App.Database.Users.GetAllAsync(e => idsSubs.Contains(e.Id)).Result.Select(e => e.Id);
+                    var localUsers = App.Database.Users.GetAllAsync(e => idsSubs.Contains(e.Id)).Result;
+                    IEnumerable<string> entityIDsToUpdate = localUsers.Select(e => e.Id);
                     var entityListToUpdate = users.Where(e => entityIDsToUpdate.Contains(e.Id)).ToList();
+                    // The server sends no passwords: an updated user keeps the one stored for offline sign-in.
+                    entityListToUpdate.ForEach(e => e.Password = localUsers.First(l => l.Id == e.Id).Password);
                     // Collects every id found locally, so the insert step below treats only unseen
                     // ids as new.
                     entityToUpdate.AddRange(entityIDsToUpdate);

@@ -86,8 +86,9 @@ namespace MitaDex.ViewModels.Pages
                         Resources.Translation.Culture = CultureInfo.CreateSpecificCulture(AppSettingsHelper.UserLanguage);
                         Resources.Translation.ResourceManager.ReleaseAllResources();
                         AppSettingsHelper.InSync = true;
-                        await SyncService.SyncLocalTablesAsync();
+                        // Local changes are sent first, so the download does not overwrite them.
                         await SyncService.SendDataToServerAsync();
+                        await SyncService.SyncLocalTablesAsync();
                         AppSettingsHelper.InSync = false;
                         await Shell.Current.GoToAsync($"///DashboardPage");
                     }

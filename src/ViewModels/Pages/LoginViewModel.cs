@@ -136,11 +136,11 @@ namespace MitaDex.ViewModels.Pages
                 AppSettingsHelper.UserCompanyLocationId = user.CompanyLocationId.ToString();
                 AppSettingsHelper.LastSyncDownload = DateTime.MinValue;
                 
+                //Send Data Saved to Server, before the download overwrites it
+                await SyncService.SendDataToServerAsync(false);
+
                 //Sync Local Data to save results
                 await SyncService.SyncLocalTablesAsync();
-
-                //Send Data Saved to Server
-                await SyncService.SendDataToServerAsync(false);
 
                 //Save user database
                 if (await App.Database.Users.CountAsync(e => e.Id.Equals(user.Id)) == 0)
