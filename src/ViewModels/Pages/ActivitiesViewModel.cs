@@ -119,7 +119,8 @@ namespace MitaDex.ViewModels.Pages
             {
                 DialogService.ShowLoading();
                 IsBusy = true;
-                // currentPage is not reset here, so the reload queries the page reached by paging.
+                // A reload starts again from the first page, as PerformFilter does.
+                currentPage = 0;
                 if (Activities.Count > 0)
                 {
                     Activities.Clear();

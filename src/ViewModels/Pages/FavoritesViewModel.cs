@@ -80,8 +80,8 @@ namespace MitaDex.ViewModels.Pages
             {
                 IsBusy = true;
                 DialogService.ShowLoading();
-                // A full reload drops both lists; currentPage is not reset here, so paging resumes
-                // from the current page.
+                // A full reload drops both lists and starts again from the first page.
+                currentPage = 0;
                 if (Favorites.Count > 0)
                 {
                     Favorites.Clear();

@@ -227,8 +227,7 @@ namespace MitaDex.ViewModels.Pages
         }
 
         /// <summary>
-        /// Reloads the first view of the list. currentPage is not reset here. PerformFilter is the
-        /// path that restarts from page 0.
+        /// Reloads the first view of the list, from page 0 as PerformFilter does.
         /// </summary>
         public async Task LoadDataAsync()
         {
@@ -236,6 +235,7 @@ namespace MitaDex.ViewModels.Pages
             {
                 DialogService.ShowLoading();
                 IsBusy = true;
+                currentPage = 0;
                 if (Activities.Count > 0)
                 {
                     Activities.Clear();
