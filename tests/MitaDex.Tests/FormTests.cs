@@ -1,6 +1,10 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using MitaDex.Helpers;
+using MitaDex.ViewModels.Pages;
+using Newtonsoft.Json;
 using Xunit;
 
 namespace MitaDex.Tests
@@ -10,11 +14,35 @@ namespace MitaDex.Tests
     {
         private const string Weekly = "a0000000-0000-0000-0000-000000000001";
 
+        private const string Scheduled = "a0000000-0000-0000-0000-000000000008";
+
         private static string OpenTask(Session session, string name)
         {
             session.Tap("Minhas atividades");
             return session.Tap(name);
         }
+
+        /// <summary>A file of the given content in the temporary folder, as a device would have it.</summary>
+        private static string DeviceFile(string name, byte[] content)
+        {
+            var path = Path.Combine(Path.GetTempPath(), name);
+            File.WriteAllBytes(path, content);
+            return path;
+        }
+
+        private static string Picture(string name, SkiaSharp.SKColor color)
+        {
+            using var bitmap = new SkiaSharp.SKBitmap(40, 30);
+            bitmap.Erase(color);
+            using var png = bitmap.Encode(SkiaSharp.SKEncodedImageFormat.Png, 100);
+            return DeviceFile(name, png.ToArray());
+        }
+
+        private static string[] Files(Session session, string label)
+            => JsonConvert.DeserializeObject<string[]>(session.ViewModel<FormTaskAnswerViewModel>().Sections.SelectMany(s => s.Questions).First(q => q.Question.Label == label).Value);
+
+        private static JsonNode ServerAnswer(Session session, string questionId)
+            => session.Store.Tables["formTaskAnswers"].Single(a => (string)a["FormQuestionId"] == questionId && !((bool?)a["IsDeleted"] ?? false));
 
         [Fact]
         public void Answering_a_task_checks_required_questions_saves_it_done_and_syncs_it_up()
@@ -155,6 +183,110 @@ namespace MitaDex.Tests
             var screen = session.Tap("Checklist concluído");
 
             Assert.Contains("image (picture)", screen);
+        }
+    
+        [Fact]
+        public void Videos_and_documents_keep_their_contents_and_restored_files_are_removed_and_added_to()
+        {
+            using var session = new Session();
+            OpenTask(session, "Inspeção agendada");
+            session.Do("type 5 Ana");
+            session.Answers.Enqueue(DeviceFile("mitadex-clip.mp4", new byte[] { 0, 0, 0, 24, 1, 2, 3 }));
+            session.Tap("Enviar Vídeo");
+            session.Answers.Enqueue(DeviceFile("mitadex-a.pdf", new byte[] { 37, 80, 68, 70, 1 }) + ";" + DeviceFile("mitadex-b.pdf", new byte[] { 37, 80, 68, 70, 2 }));
+            session.Tap("Enviar arquivo");
+            var video = Files(session, "Vídeo").Single();
+            var documents = Files(session, "Anexos");
+            session.Tap("Terminar atividade");
+
+            Assert.Equal(Convert.ToBase64String(new byte[] { 0, 0, 0, 24, 1, 2, 3 }), session.Store.FileContents[video].Stream);
+            Assert.Equal(Convert.ToBase64String(new byte[] { 37, 80, 68, 70, 2 }), session.Store.FileContents[documents[1]].Stream);
+
+            session.Do("back");
+            session.Tap("Histórico");
+            var screen = session.Tap("Inspeção agendada");
+            Assert.Contains("button Enviar Imagem (disabled)", screen);
+            Assert.Contains("button Capturar Imagem (disabled)", screen);
+            Assert.Contains("button X (disabled)", screen.Substring(screen.IndexOf(documents[0])));
+
+            session.Tap("edit_blue");
+            session.Do($"tap {session.Number(documents[0]) + 1}");
+            Assert.Equal(new[] { documents[1] }, Files(session, "Anexos"));
+            session.Answers.Enqueue(DeviceFile("mitadex-c.pdf", new byte[] { 37, 80, 68, 70, 3 }));
+            session.Tap("Enviar arquivo");
+            var kept = Files(session, "Anexos");
+            Assert.Equal(documents[1], kept[0]);
+            session.Tap("Terminar atividade");
+
+            Assert.Equal(kept, JsonConvert.DeserializeObject<string[]>((string)ServerAnswer(session, "90000000-0000-0000-0000-000000000021")["Value"]));
+            Assert.Equal(Convert.ToBase64String(new byte[] { 37, 80, 68, 70, 3 }), session.Store.FileContents[kept[1]].Stream);
+        }
+
+        [Fact]
+        public void A_saved_date_and_time_shows_on_the_task_and_popup_pages_and_is_submitted_again_unchanged()
+        {
+            using var session = new Session(signIn: false);
+            var task = session.Store.Tables["tasks"].Single(t => (string)t["Id"] == "a0000000-0000-0000-0000-000000000006");
+            task["FormId"] = "40000000-0000-0000-0000-00000000000a";
+            task["Status"] = "Done";
+            foreach (var (question, value) in new[] { ("001", "Ana"), ("007", "16/12/2026 10:45:00") })
+                session.Store.Tables["formTaskAnswers"].Add(new JsonObject
+                {
+                    ["Id"] = Guid.NewGuid().ToString(), ["FormTaskId"] = (string)task["Id"], ["FormQuestionId"] = "90000000-0000-0000-0000-000000000" + question,
+                    ["Value"] = value, ["Position"] = 0, ["SectionUniqueId"] = "50000000-0000-0000-0000-000000000001", ["UpdateDate"] = DateTimeOffset.UtcNow
+                });
+            session.SignIn("ana", "ana123", "mitacampo");
+
+            OpenTask(session, "Vistoria bloco A");
+            var popup = session.Tap("Vistoria bloco B");
+            Assert.StartsWith("== FormTaskAnswerPopupPage", popup);
+            Assert.Contains("date 16/12/2026", popup);
+            Assert.Contains("time 10:45", popup);
+
+            session.Do("back", "back", "back");
+            session.Tap("Histórico");
+            var screen = session.Tap("Vistoria bloco B");
+            Assert.Contains("date 16/12/2026", screen);
+            Assert.Contains("time 10:45", screen);
+            session.Tap("edit_blue");
+            session.Tap("Terminar atividade");
+
+            Assert.Equal("Done", (string)task["Status"]);
+            Assert.Equal("16/12/2026 10:45:00", (string)ServerAnswer(session, "90000000-0000-0000-0000-000000000007")["Value"]);
+        }
+
+        [Fact]
+        public void Submitting_links_the_origin_tree_item_and_a_resubmit_drops_cleared_answers_and_sends_a_replaced_photo()
+        {
+            using var session = new Session();
+            OpenTask(session, "Inspeção agendada");
+            session.Do("type 5 Ana", "type 6 Nada a relatar");
+            session.Answers.Enqueue(Picture("mitadex-red.png", SkiaSharp.SKColors.Red));
+            session.Tap("Enviar Imagem");
+            session.Do($"tap {session.Number("Equipamento") + 1}", "tap 2");
+            session.Tap("Bombas");
+            session.Tap("Selecionar");
+
+            Assert.StartsWith("== ActivitiesPage", session.Tap("Terminar atividade"));
+            Assert.Equal("Done", App.Database.Tasks.GetAsync(Scheduled).Result.Status);
+            Assert.Equal(Guid.Parse("40000000-0000-0000-0000-00000000000a"), App.Database.ListTreeItems.GetAllAsync(i => i.Id == "71000000-0000-0000-0000-000000000002").Result.Single().FormId);
+            Assert.Equal("Nada a relatar", (string)ServerAnswer(session, "90000000-0000-0000-0000-000000000003")["Value"]);
+
+            session.Do("back");
+            session.Tap("Histórico");
+            Assert.Contains("switch off (disabled)", session.Tap("Inspeção agendada"));
+            session.Tap("edit_blue");
+            session.Do($"type {session.Number("entry \"Nada a relatar\"")} ");
+            session.Answers.Enqueue(Picture("mitadex-blue.png", SkiaSharp.SKColors.Blue));
+            session.Tap("Enviar Imagem");
+            var photo = Files(session, "Foto").Single();
+            session.Tap("Terminar atividade");
+
+            var id = Guid.Parse(Scheduled);
+            var answers = App.Database.FormTaskAnswers.GetAllAsync(a => a.FormTaskId == id).Result;
+            Assert.DoesNotContain(answers, a => a.FormQuestionId == Guid.Parse("90000000-0000-0000-0000-000000000003"));
+            Assert.DoesNotContain(session.Store.Tables["formTaskAnswers"], a => (string)a["FormQuestionId"] == "90000000-0000-0000-0000-000000000003" && !(bool)a["IsDeleted"]);
+            Assert.True(session.Store.FileContents.ContainsKey(photo));
         }
     }
 }

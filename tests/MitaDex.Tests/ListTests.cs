@@ -15,7 +15,7 @@ namespace MitaDex.Tests
             using var session = new Session();
 
             var screen = session.Tap("Minhas atividades");
-            Assert.Equal(5, screen.Split('\n').Count(l => l.TrimStart().StartsWith("[") && l.Contains("] >")));
+            Assert.Equal(6, screen.Split('\n').Count(l => l.TrimStart().StartsWith("[") && l.Contains("] >")));
             Assert.DoesNotContain("Checklist concluído", screen);
             Assert.DoesNotContain("Checklist do Bruno", screen);
             Assert.Contains("Late", screen.Substring(screen.IndexOf("Checklist atrasado")));
@@ -40,8 +40,14 @@ namespace MitaDex.Tests
             Assert.Contains("Ver mais", screen);
 
             screen = session.Tap("Ver mais");
-            Assert.Equal(13, screen.Split('\n').Count(l => l.Contains("] >")));
+            Assert.Equal(14, screen.Split('\n').Count(l => l.Contains("] >")));
             Assert.DoesNotContain("Ver mais", screen);
+
+            // Back from a task, the list starts again from its first page.
+            session.Tap("Extra 7");
+            screen = session.Do("tap 1");
+            Assert.Equal(10, screen.Split('\n').Count(l => l.Contains("] >")));
+            Assert.Equal(14, session.Tap("Ver mais").Split('\n').Count(l => l.Contains("] >")));
         }
 
         [Fact]

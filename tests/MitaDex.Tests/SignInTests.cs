@@ -19,7 +19,7 @@ namespace MitaDex.Tests
             Assert.Equal("20000000-0000-0000-0000-000000000001", AppSettingsHelper.UserId);
             Assert.Equal("30000000-0000-0000-0000-000000000002", AppSettingsHelper.UserCompanyLocationId);
             Assert.False(AppSettingsHelper.AuthToken.IsTokenExpired());
-            Assert.Equal(7, App.Database.Tasks.CountAsync().Result);
+            Assert.Equal(8, App.Database.Tasks.CountAsync().Result);
             Assert.Equal("ana123", App.Database.Users.GetAsync(AppSettingsHelper.UserId).Result.Password);
         }
 
@@ -39,6 +39,7 @@ namespace MitaDex.Tests
         public void Offline_sign_in_checks_the_stored_tenant_user_and_password()
         {
             using var session = new Session();
+            session.Do("menu"); session.Tap("Forçar sincronização");
             session.Do("menu"); session.Tap("Sair");
             session.Do("offline");
 
@@ -48,6 +49,27 @@ namespace MitaDex.Tests
             Assert.StartsWith("== DashboardPage", session.SignIn("ana@mitacampo.example", "ana123", "mitacampo"));
             session.Do("menu"); session.Tap("Sair");
             Assert.StartsWith("== DashboardPage", session.SignIn("ana", "ana123", "mitacampo"));
+        }
+
+        [Fact]
+        public void Work_done_offline_reaches_the_server_at_the_next_sign_in()
+        {
+            using var session = new Session();
+            session.Do("offline");
+            session.Tap("Minhas atividades");
+            session.Tap("Checklist mensal");
+            session.Do("type 5 Sim");
+            session.Tap("Terminar atividade");
+            session.Do("back", "menu");
+            session.Tap("Sair");
+            session.Do("online");
+
+            session.SignIn("ana", "ana123", "mitacampo");
+
+            var task = App.Database.Tasks.GetAsync("a0000000-0000-0000-0000-000000000002").Result;
+            Assert.Equal("Done", task.Status);
+            Assert.True(task.Synced);
+            Assert.Equal("Done", (string)session.Store.Tables["tasks"].Single(t => (string)t["Id"] == "a0000000-0000-0000-0000-000000000002")["Status"]);
         }
 
         [Fact]

@@ -60,7 +60,7 @@ namespace MitaDex.Tests
 
             session.Do("menu"); session.Tap("Forçar sincronização");
 
-            Assert.Equal(6, session.Store.Tables["tasks"].Count);
+            Assert.Equal(7, session.Store.Tables["tasks"].Count);
         }
 
         [Fact]
