@@ -163,7 +163,7 @@ namespace StandIns.Phone
                 case Label label:
                     var spans = label.FormattedText?.Spans;
                     var text = spans != null ? string.Concat(spans.Select(span => span.GestureRecognizers.Count > 0 ? $"[{Number(span, label)}]{span.Text}" : span.Text)) : label.Text;
-                    return Tappable(label) ? $"[{Number(label, label)}] {text}" : string.IsNullOrEmpty(text) ? null : text;
+                    return Tappable(label) ? $"[{Number(label, label)}] {text}{enabled}" : string.IsNullOrEmpty(text) ? null : text;
                 case Map map:
                     return "map: " + string.Join(", ", map.Pins.Select(p => $"pin at {p.Position.Latitude.ToString(CultureInfo.InvariantCulture)};{p.Position.Longitude.ToString(CultureInfo.InvariantCulture)}"));
                 case SignaturePadView pad:
@@ -171,7 +171,7 @@ namespace StandIns.Phone
                 case Image image when image.Source != null:
                     return $"image {(image.Source as FileImageSource)?.File ?? "(picture)"}";
                 case View view when Tappable(view):
-                    return $"[{Number(view, view)}] >";
+                    return $"[{Number(view, view)}] >{enabled}";
                 default:
                     return null;
             }
