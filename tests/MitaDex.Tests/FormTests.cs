@@ -288,5 +288,35 @@ namespace MitaDex.Tests
             Assert.DoesNotContain(session.Store.Tables["formTaskAnswers"], a => (string)a["FormQuestionId"] == "90000000-0000-0000-0000-000000000003" && !(bool)a["IsDeleted"]);
             Assert.True(session.Store.FileContents.ContainsKey(photo));
         }
+
+        [Fact]
+        public void Each_repeated_section_keeps_its_own_pictures_when_the_task_is_reopened_and_submitted()
+        {
+            using var session = new Session();
+            session.Tap("Formulários favoritos");
+            session.Do("tap 2", "type 4 Ana Souza", "tap 2", "tap 2", "tap 3", "tap 4");
+            session.Tap("Selecionar");
+            session.Do($"type {session.Number("Foto do item")} um");
+            session.Answers.Enqueue(Picture("mitadex-one.png", SkiaSharp.SKColors.Red));
+            session.Do($"tap {session.Number("Foto do item") + 1}");
+            session.Tap("button Repeat");
+            session.Do($"type {session.Number("button Remove") - 3} dois");
+            session.Answers.Enqueue(Picture("mitadex-two.png", SkiaSharp.SKColors.Blue));
+            session.Do($"tap {session.Number("button Remove") - 2}");
+            session.Tap("Terminar atividade");
+
+            var pictures = session.Store.Tables["formTaskAnswers"].Where(a => (string)a["FormQuestionId"] == "90000000-0000-0000-0000-000000000103")
+                .Select(a => JsonConvert.DeserializeObject<string[]>((string)a["Value"]).Single()).ToList();
+            var contents = pictures.Select(p => session.Store.FileContents[p].Stream).ToList();
+            Assert.Equal(2, contents.Distinct().Count());
+
+            session.Do("back");
+            session.Tap("Histórico");
+            session.Tap("Inspeção de campo");
+            session.Tap("edit_blue");
+            session.Tap("Terminar atividade");
+
+            Assert.Equal(contents, pictures.Select(p => session.Store.FileContents[p].Stream));
+        }
     }
 }

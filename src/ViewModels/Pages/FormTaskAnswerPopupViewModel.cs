@@ -429,10 +429,8 @@ namespace MitaDex.ViewModels.Pages
                             idsQuestionFiles.Add(question.Question.Id);
 
                         question.Value = task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id) && a.SectionUniqueId == sectionViewModel.Section.Id.ToString())?.Value;
-                        // The stream is looked up by question id alone, so every section showing
-                        // that question gets the first matching answer's files. Value and Format
-                        // also match on the section.
-                        question.FileStreams = task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id))?.Stream;
+                        // The stream, like Value and Format, is matched by question and section.
+                        question.FileStreams = task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id) && a.SectionUniqueId == sectionViewModel.Section.Id.ToString())?.Stream;
                         question.Format = task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id) && a.SectionUniqueId == sectionViewModel.Section.Id.ToString())?.Format;
                         question.IsEnabled = EditEnabled;
                     }

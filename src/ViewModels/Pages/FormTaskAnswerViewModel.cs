@@ -483,11 +483,9 @@ namespace MitaDex.ViewModels.Pages
                         {
                             idsQuestionFiles.Add(question.Question.Id);
                         }
-                        // Value and Format are matched by question and section instance.
-                        // FileStreams on the next line is matched by question only, so every
-                        // instance of a question gets the first stream found.
+                        // Value, FileStreams and Format are matched by question and section instance.
                         question.Value = Task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id) && a.SectionUniqueId == section.Section.Id.ToString())?.Value;
-                        question.FileStreams = Task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id))?.Stream;
+                        question.FileStreams = Task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id) && a.SectionUniqueId == section.Section.Id.ToString())?.Stream;
                         question.Format = Task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id) && a.SectionUniqueId == section.Section.Id.ToString())?.Format;
                         question.IsEnabled = EditEnabled;
                     }
