@@ -193,7 +193,10 @@ namespace StandIns.Phone
         {
             var words = command.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0)
+            {
+                Settle();
                 return true;
+            }
             object control = null;
             Element owner = null;
             if (words.Length > 1 && int.TryParse(words[1], out int n) && n >= 1 && n <= _controls.Count)

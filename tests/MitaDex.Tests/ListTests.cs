@@ -113,6 +113,35 @@ namespace MitaDex.Tests
         }
 
         [Fact]
+        public void The_advanced_filter_searches_a_tree_answer_among_the_items_that_done_tasks_linked()
+        {
+            using var session = new Session();
+            session.Tap("Minhas atividades");
+            session.Tap("Inspeção agendada");
+            session.Do("type 5 Ana", $"tap {session.Number("Equipamento") + 1}", "tap 2");
+            session.Tap("Bombas");
+            session.Tap("Selecionar");
+            session.Tap("Terminar atividade");
+
+            session.Do("back");
+            session.Tap("Histórico");
+            session.Tap("icon_awesome_filter");
+            session.Tap("Filtro avançado");
+            session.Do("tap 7");
+            session.Tap("Inspeção de campo");
+            session.Tap("Selecionar");
+            session.Do("tap 9");
+            session.Tap("Equipamento");
+            session.Tap("Selecionar");
+            session.Do("tap 11");
+            session.Wait(2500);
+            session.Do("type 1 Bom");
+
+            Assert.Contains("Bombas", session.Wait(2500));
+            session.Do("back", "back", "back");
+        }
+
+        [Fact]
         public void Favourite_forms_show_their_location_path_and_open_the_form()
         {
             using var session = new Session();

@@ -138,7 +138,7 @@ namespace MitaDex.ViewModels.Pages
                     treelist = treelist.Where(l => l.ListTreeId != null && l.ListTreeId.Equals(ListTreeId) &&
                         l.Text.ToLower().StartsWith(SearchText.ToLower()) && !l.IsDeleted &&
                         (OriginOfInformation ? idsPermission.Contains(l.Id) : true) &&
-                        ((OriginOfInformation && formId != l.FormId) || (!OriginOfInformation)))
+                        ((OriginOfInformation && IsFilter) || (OriginOfInformation && formId != l.FormId) || (!OriginOfInformation)))
                         .ToList();
                     if (SelectedId != null)
                         SelectedItem = treelist.FirstOrDefault(i => i.Id == SelectedId);
