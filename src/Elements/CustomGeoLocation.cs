@@ -91,6 +91,7 @@ namespace MitaDex.Elements
                 }
                 catch (Exception ex)
                 {
+                    DialogService.HideLoading();
                     App.Trace(ex.ToString());
                 }
             };

@@ -112,6 +112,9 @@ namespace MitaDex.Tests
             _session.Tap("Escanear");
             Assert.Equal("EQ-42", Question("Código do equipamento").Value);
 
+            // A capture that fails takes its loading mask away, and the form takes input again.
+            _session.Answers.Enqueue("norte;oeste");
+            Assert.DoesNotContain("[loading]", _session.Tap("button Coordenadas"));
             _session.Answers.Enqueue("-22.9;-47.06");
             Assert.Contains("map: pin at -22.9;-47.06", _session.Tap("button Coordenadas"));
             Assert.Equal("-22.9;-47.06", Question("Coordenadas").Value);
