@@ -22,6 +22,14 @@ namespace MitaDex.Tests
             return session.Tap(name);
         }
 
+        /// <summary>Opens the favourite form, fills Responsável and sets Local to Campinas.</summary>
+        private static void OpenFavouriteFormInCampinas(Session session)
+        {
+            session.Tap("Formulários favoritos");
+            session.Do("tap 2", "type 4 Ana Souza", "tap 2", "tap 2", "tap 3", "tap 4");
+            session.Tap("Selecionar");
+        }
+
         /// <summary>A file of the given content in the temporary folder, as a device would have it.</summary>
         private static string DeviceFile(string name, byte[] content)
         {
@@ -158,9 +166,7 @@ namespace MitaDex.Tests
         public void An_ad_hoc_form_submitted_offline_stays_local_and_goes_up_at_the_next_sync()
         {
             using var session = new Session();
-            session.Tap("Formulários favoritos");
-            session.Do("tap 2", "type 4 Ana Souza", "tap 2", "tap 2", "tap 3", "tap 4");
-            session.Tap("Selecionar");
+            OpenFavouriteFormInCampinas(session);
             session.Do("offline");
             session.Tap("Terminar atividade");
 
@@ -293,9 +299,7 @@ namespace MitaDex.Tests
         public void Each_repeated_section_keeps_its_own_pictures_when_the_task_is_reopened_and_submitted()
         {
             using var session = new Session();
-            session.Tap("Formulários favoritos");
-            session.Do("tap 2", "type 4 Ana Souza", "tap 2", "tap 2", "tap 3", "tap 4");
-            session.Tap("Selecionar");
+            OpenFavouriteFormInCampinas(session);
             session.Do($"type {session.Number("Foto do item")} um");
             session.Answers.Enqueue(Picture("mitadex-one.png", SkiaSharp.SKColors.Red));
             session.Do($"tap {session.Number("Foto do item") + 1}");
