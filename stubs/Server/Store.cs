@@ -1,5 +1,5 @@
 // The server stand-in's data: the tables by their names in the sync (tenants, users, tasks, ...),
-// loaded from seed.json, each row stamped with UpdateDate when it last changed; and the answers'
+// loaded from seed.json (or the data file, which each change rewrites in the same shape), each row stamped with UpdateDate when it last changed; and the answers'
 // files by file name.
 using System;
 using System.Collections.Generic;
@@ -25,9 +25,13 @@ namespace StandIns.Server
         /// <summary>The files' contents (base64) and formats, by file name.</summary>
         public Dictionary<string, (string Stream, string Format)> FileContents { get; } = new Dictionary<string, (string, string)>();
 
-        public Store(string seedPath)
+        private readonly string _dataPath;
+
+        /// <summary>Loads dataPath when that file is there, else seedPath; with a dataPath, each change is written to it.</summary>
+        public Store(string seedPath, string dataPath = null)
         {
-            var seed = JsonNode.Parse(File.ReadAllText(seedPath)).AsObject();
+            _dataPath = dataPath;
+            var seed = JsonNode.Parse(File.ReadAllText(dataPath != null && File.Exists(dataPath) ? dataPath : seedPath)).AsObject();
             var now = DateTimeOffset.UtcNow;
             foreach (var (name, value) in seed)
             {
@@ -128,6 +132,7 @@ namespace StandIns.Server
                         answers.Add(row.DeepClone());
                     }
                 }
+                Save();
                 return new JsonObject { ["tasks"] = tasks, ["formTaskAnswers"] = answers };
             }
         }
@@ -139,6 +144,7 @@ namespace StandIns.Server
         public void SaveFiles(JsonArray files)
         {
             lock (_lock)
+            {
                 foreach (var file in files)
                 {
                     var names = List((string)file["Value"]);
@@ -146,6 +152,8 @@ namespace StandIns.Server
                     for (int i = 0; i < Math.Min(names.Count, streams.Count); i++)
                         FileContents[names[i]] = (streams[i], (string)file["Format"] ?? Path.GetExtension(names[i]));
                 }
+                Save();
+            }
         }
 
         /// <summary>The asked files ({Id, Value: name}) that the server has, with their contents.</summary>
@@ -159,6 +167,18 @@ namespace StandIns.Server
                     ["Stream"] = FileContents[(string)a["Value"]].Stream,
                     ["Format"] = FileContents[(string)a["Value"]].Format
                 }).ToArray());
+        }
+
+        /// <summary>Writes the tables and the files' contents to the data file, in seed.json's shape.</summary>
+        private void Save()
+        {
+            if (_dataPath == null)
+                return;
+            var data = new JsonObject();
+            foreach (var (name, rows) in Tables)
+                data[name] = rows.DeepClone();
+            data["files"] = new JsonObject(FileContents.Select(f => KeyValuePair.Create(f.Key, (JsonNode)f.Value.Stream)));
+            File.WriteAllText(_dataPath, data.ToJsonString());
         }
 
         private JsonObject Find(string table, string id) => Tables[table].FirstOrDefault(r => Same(r["Id"], id))?.AsObject();
