@@ -1,6 +1,6 @@
 // The server stand-in's data: the tables by their names in the sync (tenants, users, tasks, ...),
-// loaded from seed.json (or the data file, which each change rewrites in the same shape), each row stamped with UpdateDate when it last changed; and the answers'
-// files by file name.
+// loaded from seed.json (or the data file, which each change rewrites in the same shape), each row
+// stamped with UpdateDate when it last changed; and the answers' files by file name.
 using System;
 using System.Collections.Generic;
 using System.IO;
