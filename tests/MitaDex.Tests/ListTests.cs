@@ -38,6 +38,8 @@ namespace MitaDex.Tests
             var screen = session.Tap("Minhas atividades");
             Assert.Equal(10, screen.Split('\n').Count(l => l.Contains("] >")));
             Assert.Contains("Ver mais", screen);
+            // Newest first across the pages: the first page holds the eight new tasks.
+            Assert.All(tasks, t => Assert.Contains(t.Name, screen));
 
             screen = session.Tap("Ver mais");
             Assert.Equal(14, screen.Split('\n').Count(l => l.Contains("] >")));
@@ -56,7 +58,14 @@ namespace MitaDex.Tests
             using var session = new Session();
             session.Tap("Minhas atividades");
 
+            // A search that finds a location and one below it shows that location once.
             session.Tap("icon_awesome_filter");
+            session.Do("tap 3", "type 1 x");
+            session.Wait(2500);
+            session.Do("type 1 a");
+            Assert.Single(session.Wait(2500).Split('\n'), l => l.Trim() == "Brasil");
+            session.Do("back");
+
             session.Do("pick 5 1");
             var screen = session.Tap("button OK");
             Assert.StartsWith("== ActivitiesPage", screen);
@@ -107,6 +116,22 @@ namespace MitaDex.Tests
             Assert.Contains("Checklist concluído", screen);
             Assert.DoesNotContain("Checklist semanal", screen);
 
+            // Another form drops the question chosen for the first one.
+            session.Tap("icon_awesome_filter");
+            session.Tap("Filtro avançado");
+            session.Do("tap 7");
+            session.Tap("Checklist de segurança");
+            session.Tap("Selecionar");
+            session.Do("tap 9");
+            session.Tap("Extintor verificado");
+            session.Tap("Selecionar");
+            session.Do("tap 7");
+            session.Tap("Inspeção de campo");
+            session.Tap("Selecionar");
+            screen = session.Tap("button OK");
+            Assert.Contains("Inspeção agendada", screen);
+            Assert.DoesNotContain("Checklist concluído", screen);
+
             session.Do("back");
             Assert.False(FilterHelper.IsFiltered);
             Assert.Null(FilterHelper.FormID);
@@ -148,7 +173,8 @@ namespace MitaDex.Tests
 
             var screen = session.Tap("Formulários favoritos");
             Assert.Contains("Inspeção de campo", screen);
-            Assert.Contains("... | Brasil | São Paulo", screen);
+            Assert.Contains("Brasil | São Paulo", screen);
+            Assert.DoesNotContain("... |", screen);
             session.Do("type 1 nada");
             Assert.DoesNotContain("Inspeção de campo", session.Wait(1500));
             session.Do("type 1 inspe");

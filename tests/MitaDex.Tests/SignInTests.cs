@@ -20,7 +20,8 @@ namespace MitaDex.Tests
             Assert.Equal("30000000-0000-0000-0000-000000000002", AppSettingsHelper.UserCompanyLocationId);
             Assert.False(AppSettingsHelper.AuthToken.IsTokenExpired());
             Assert.Equal(8, App.Database.Tasks.CountAsync().Result);
-            Assert.Equal("ana123", App.Database.Users.GetAsync(AppSettingsHelper.UserId).Result.Password);
+            // Kept for the offline sign-in as a salted hash, not as typed.
+            Assert.DoesNotContain("ana123", App.Database.Users.GetAsync(AppSettingsHelper.UserId).Result.Password);
         }
 
         [Fact]
@@ -46,6 +47,8 @@ namespace MitaDex.Tests
             Assert.Contains("Empresa não encontrada", session.SignIn("ana", "ana123", "other"));
             Assert.Contains("Usuário não encontrado", session.SignIn("carla", "ana123", "mitacampo"));
             Assert.Contains("Usuário, senha ou empresa inválidos.", session.SignIn("ana", "wrong", "mitacampo"));
+            // A user of the company who never signed in here has no stored password.
+            Assert.Contains("Usuário, senha ou empresa inválidos.", session.SignIn("bruno", "bruno123", "mitacampo"));
             Assert.StartsWith("== DashboardPage", session.SignIn("ana@mitacampo.example", "ana123", "mitacampo"));
             session.Do("menu"); session.Tap("Sair");
             Assert.StartsWith("== DashboardPage", session.SignIn("ana", "ana123", "mitacampo"));

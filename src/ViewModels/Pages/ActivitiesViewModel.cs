@@ -185,9 +185,9 @@ namespace MitaDex.ViewModels.Pages
 
             // Counts all matching rows, not just this page; CanLoadMore compares against it.
             TotalTasks = await query.CountAsync();
-            // The query has no ORDER BY, so SQLite's row order decides which rows land on each
-            // page; the InsertDate sort below orders only within a page.
+            // Newest first, before the page is cut, so each page follows the one before it.
             var tasks = await query
+                .OrderByDescending(t => t.InsertDate)
                 .Skip(currentPage * pagesize)
                 .Take(pagesize)
                 .ToListAsync();

@@ -82,7 +82,8 @@ namespace MitaDex.ViewModels.Pages
                 DialogService.ShowLoading();
                 // A full reload drops both lists and starts again from the first page.
                 currentPage = 0;
-                if (Favorites.Count > 0)
+                // _favoritesStatic is checked too: a search in memory may have left Favorites empty.
+                if (Favorites.Count > 0 || _favoritesStatic.Count > 0)
                 {
                     Favorites.Clear();
                     _favoritesStatic.Clear();
@@ -130,9 +131,8 @@ namespace MitaDex.ViewModels.Pages
 
                 TotalForms = await query.CountAsync();
 
-            // Skip and Take run before OrderByDescending, so the sort applies within the page
-            // only. Example: page 2 skips 20 forms and takes 10.
-            var forms = await query.Skip(currentPage * pagesize).Take(pagesize).OrderByDescending(t => t.InsertDate).ToListAsync();
+            // Sorted newest first before the page is cut. Example: page 2 skips 20 forms and takes 10.
+            var forms = await query.OrderByDescending(t => t.InsertDate).Skip(currentPage * pagesize).Take(pagesize).ToListAsync();
 
             foreach (var form in forms)
             {
@@ -179,11 +179,11 @@ namespace MitaDex.ViewModels.Pages
                     tempFormLocation = await App.Database.Locations.GetAsync(formLocation.ParentId.ToString().ToUpper());
 
                 description = tempFormLocation.Name + " | " + description;
+                formLocation = tempFormLocation;
 
                 if (tempFormLocation.ParentId == null)
                     break;
 
-                formLocation = tempFormLocation;
                 count++;
             }
 

@@ -201,19 +201,20 @@ namespace MitaDex.ViewModels.Pages
 
                 AdvancedMode = !AdvancedMode;
                 FilterHelper.AdvancedFilter = AdvancedMode;
-                AdvancedFilterText = Translation.AdvancedFilter;
+                AdvancedFilterText = Translation.NormalFilter;
             } 
             else
             {
                 AdvancedMode = !AdvancedMode;
                 FilterHelper.AdvancedFilter = AdvancedMode;
-                AdvancedFilterText = Translation.NormalFilter;
+                AdvancedFilterText = Translation.AdvancedFilter;
 
-                // Switching the mode off resets the form, question and answer, which clears the
-                // FilterHelper values through their change handlers.
+                // Switching the mode off resets the form, question and answer; the change handlers
+                // clear the form and question in FilterHelper, and the answer is cleared here.
                 FormID = null;
                 QuestionID = null;
                 AnswerValue = null;
+                FilterHelper.AnswerValue = null;
                 Forms = null;
                 Questions = null;
                 SelectedQuestion.Clear();
@@ -239,6 +240,8 @@ namespace MitaDex.ViewModels.Pages
                 {
                     List<FormQuestion> questions = await App.Database.FormQuestions.GetAllAsync(q => sectionsIds.Contains(q.FormSectionId)); ;
                     Questions = questions.Select(f => new PickerItem { Id = f.Id.ToString(), Name = f.Label, Value = f.Id.ToString() }).ToList();                
+                    // A question of the form chosen before is dropped, here and in FilterHelper.
+                    QuestionID = null;
                     SelectedQuestion.Clear();
                 }
             }

@@ -82,7 +82,7 @@ namespace MitaDex.ViewModels.Pages
                 // list, so forms added afterwards do not appear until a new view model is created.
                 if (_adHocsStatic == null)
                 {
-                    var adHocs = await App.Database.Forms.GetAllAsync(f => f.Adhoc && f.Status == DocumentStatus.Active);
+                    var adHocs = await App.Database.Forms.GetAllAsync(f => f.Adhoc && f.Status == DocumentStatus.Active && !f.IsDeleted);
 
                     // Dates are formatted as day/month/year with 24-hour time, e.g. 05/03/2024
                     // 14:07:09.

@@ -327,12 +327,11 @@ namespace MitaDex.ViewModels.Pages
             // current page.
             TotalTasks = await query.CountAsync();
 
-            // Ordering comes after Skip/Take in this chain. The page is cut first and only its
-            // rows are sorted.
+            // Sorted newest first before the page is cut, so each page follows the one before it.
             List<Data.Entities.Task> tasks = await query
+                .OrderByDescending(t => t.InsertDate)
                 .Skip(currentPage * pagesize)
-                .Take(pagesize)
-                .OrderByDescending(t => t.InsertDate).ToListAsync();
+                .Take(pagesize).ToListAsync();
 
             if (_activitiesStatic == null)
             {

@@ -22,9 +22,17 @@ namespace MitaDex.ViewModels.Pages
         {
         }
 
-        public override void OnFirstAppearance()
+        public override async void OnFirstAppearance()
         {
-            LoadData();
+            try
+            {
+                await LoadData();
+            }
+            catch (Exception ex)
+            {
+                DialogService.AlertAsync(Translation.ErrorMessage, Translation.Warning, Translation.Ok);
+                App.Trace(ex.StackTrace);
+            }
         }
 
         public override void OnHasAppeared()

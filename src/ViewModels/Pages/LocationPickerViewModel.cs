@@ -132,7 +132,15 @@ namespace MitaDex.ViewModels.Pages
             {
                 DialogService.ShowLoading(@Resources.Translation.LoadingLocations);
                 await Task.Delay(200);
-                await LoadDataAsync();
+                try
+                {
+                    await LoadDataAsync();
+                }
+                catch (Exception ex)
+                {
+                    DialogService.ShowError(@Resources.Translation.ErrorMessage);
+                    App.Trace(ex.StackTrace);
+                }
             });
         }
 
@@ -168,18 +176,17 @@ namespace MitaDex.ViewModels.Pages
                             fullLocation.AddRange(allLocations.Where(l => parentList.Contains(l.Code)));
 
                         }
-                        // Ancestors shared by several matches are kept once, by code, before the
-                        // matches themselves are appended.
-                        fullLocation = fullLocation.DistinctBy(l => l.Code).ToList();
+                        // The matches join their ancestors, and each location is kept once, by code,
+                        // also when it is both a match and the ancestor of another.
                         fullLocation.AddRange(locations_filter);
+                        fullLocation = fullLocation.DistinctBy(l => l.Code).ToList();
                         locations = fullLocation.BuildLocationTree();
                     }
 
                     else
                     {
-                        // This path and the unsearched restricted path do not filter by IsDeleted,
-                        // unlike LoadDataAsync.
-                        locations = (await App.Database.Locations.GetAllAsync()).ToList().BuildLocationTree();
+                        // Deleted locations stay out, as in LoadDataAsync.
+                        locations = (await App.Database.Locations.GetAllAsync(l => l.IsDeleted == false)).ToList().BuildLocationTree();
                     }
                 }
                 else
@@ -202,8 +209,8 @@ namespace MitaDex.ViewModels.Pages
                             fullLocation.AddRange(allLocations.Where(l => filter_parentList.Contains(l.Code)));
 
                         }
-                        fullLocation = fullLocation.DistinctBy(l => l.Code).ToList();
                         fullLocation.AddRange(locations_filter);
+                        fullLocation = fullLocation.DistinctBy(l => l.Code).ToList();
                         locations = fullLocation.BuildLocationTree();
                     }
 
@@ -211,7 +218,7 @@ namespace MitaDex.ViewModels.Pages
                     {
                         var userLocation = await App.Database.Locations.GetAsync(AppSettingsHelper.UserCompanyLocationId);
                         var parentList = QueryHelper.GetParentLocationCodes(userLocation);
-                        var locationList = await App.Database.Locations.GetAllAsync(l => l.Code.StartsWith(userLocation.Code) || parentList.Contains(l.Code));
+                        var locationList = await App.Database.Locations.GetAllAsync(l => (l.Code.StartsWith(userLocation.Code) || parentList.Contains(l.Code)) && l.IsDeleted == false);
                         userLocation.Children = locationList.BuildLocationTree(userLocation.Id);
                         var root = locationList.PathToRoot(userLocation);
                         locations = new List<Location>() { root };

@@ -9,6 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using MitaDex.Data.DTOs;
 using System.Net.Http;
+using System.Security.Cryptography;
 
 namespace MitaDex.ViewModels.Pages
 {
@@ -67,6 +68,26 @@ namespace MitaDex.ViewModels.Pages
         {
         }
 
+        /// <summary>
+        /// What is kept for the offline sign-in: a random salt and the PBKDF2 hash of the password
+        /// with it, in one base64 string.
+        /// </summary>
+        private static string HashPassword(string password, byte[] salt = null)
+        {
+            salt ??= RandomNumberGenerator.GetBytes(16);
+            return Convert.ToBase64String(salt.Concat(Rfc2898DeriveBytes.Pbkdf2(password, salt, 100000, HashAlgorithmName.SHA256, 32)).ToArray());
+        }
+
+        /// <summary>
+        /// False for a user who never signed in online here, whose row has no password.
+        /// </summary>
+        private static bool IsPassword(string stored, string password)
+        {
+            var bytes = new byte[48];
+            return Convert.TryFromBase64String(stored ?? "", bytes, out int length) && length == 48
+                && CryptographicOperations.FixedTimeEquals(Convert.FromBase64String(HashPassword(password, bytes[..16])), bytes);
+        }
+
         private void OnForgotPasswordClicked()
         {
             Launcher.OpenAsync("https://portal.example/user/send-reset-password");
@@ -116,7 +137,7 @@ namespace MitaDex.ViewModels.Pages
                 }
 
                 var user = MapperHelper.MapToUser(signInResult.User);
-                user.Password = Password;
+                user.Password = HashPassword(Password);
 
                 //Reset local data when another tenant or user signs in
                 if (AppSettingsHelper.TenantId != AppSettingsHelper.TenantIdDefault 
@@ -170,7 +191,7 @@ namespace MitaDex.ViewModels.Pages
                     return;
                 }
 
-                if (user.Password.Equals(Password))
+                if (IsPassword(user.Password, Password))
                 {
                     signInResult.Authenticated = true;
                     AppSettingsHelper.UserLanguage = user.LanguageId;

@@ -106,7 +106,17 @@ namespace MitaDex.ViewModels.Pages
             {
                 DialogService.ShowLoading(Translation.LoadingData);
                 await Task.Delay(200);
-                await LoadDataAsync();
+                try
+                {
+                    await LoadDataAsync();
+                }
+                catch (Exception ex)
+                {
+                    // A failed load frees the picker for the search and shows the error.
+                    IsBusy = false;
+                    DialogService.ShowError(Translation.ErrorMessage);
+                    App.Trace(ex.StackTrace);
+                }
             });
         }
 
