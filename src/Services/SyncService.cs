@@ -33,10 +33,14 @@ namespace MitaDex.Services
                 var errorMessageShown = false;
                 try
                 {
-                    // On a request failure GetSyncDataAsync returns an empty SyncDTO, so every
-                    // list below is null and each table sync returns 0 without touching the
-                    // database.
+                    // Taken before the request, so rows the server changes while the tables sync
+                    // come in the next run.
+                    var syncStart = DateTime.UtcNow;
+                    // On a request failure GetSyncDataAsync returns null after its alert, and the
+                    // run ends here with LastSyncDownload unchanged.
                     var syncDto = await GetSyncDataAsync();
+                    if (syncDto == null)
+                        return;
 
                     // Tables run one after another in this fixed order. If one throws, the later
                     // tables are skipped for this run.
@@ -70,7 +74,7 @@ namespace MitaDex.Services
 
                     // This is set only after every table has synced. Any exception above skips it,
                     // so the next run sends the same last-sync ticks.
-                    AppSettingsHelper.LastSyncDownload = DateTime.UtcNow;
+                    AppSettingsHelper.LastSyncDownload = syncStart;
                 }
                 catch (Exception ex)
                 {
@@ -284,8 +288,8 @@ namespace MitaDex.Services
                     parameters = SetListTreeIdsParameter(parameters, idsTrees);
                 }
 
-                // Errors in this request are caught below and become an empty SyncDTO after an
-                // alert, so the caller cannot tell a failure from a response with no data.
+                // Errors in this request are caught below and become null after an alert, so the
+                // caller can tell a failure from a response with no data.
                 var syncDto = await ApiHelper.GetAsync<SyncDTO>("Sync", parameters);
 
                 return syncDto;
@@ -295,7 +299,7 @@ namespace MitaDex.Services
                 DialogService.AlertAsync(Translation.ErrorMessage, Translation.Warning, Translation.Ok);
             }
 
-            return new SyncDTO();
+            return null;
         }
 
         /// <summary>
@@ -681,25 +685,24 @@ namespace MitaDex.Services
                 int take = 300;
                 int sub = entityIDUser.Count() / take;
 
-                var entityToUpdate = new List<string>();
+                var entityToUpdate = new List<(string, string)>();
 
                 for (int i = 0; i <= sub; i++)
                 {
                     var idsSubsUser = entityIDUser.Skip(skip).Take(take).ToArray();
                     var idsSubsItem = entityIDItem.Skip(skip).Take(take).ToArray();
-                    // A row counts as existing when its user is in the batch's user ids and its
-                    // item is in the batch's item ids. Only the ListTreeItemId is kept from each
-                    // match.
-                    var entityIDsToUpdate = App.Database.ListTreeItemsUser.GetAllAsync(e => idsSubsUser.Contains(e.UserId) && idsSubsItem.Contains(e.ListTreeItemId)).Result.Select(e => e.ListTreeItemId).ToArray();
-                    var entityListToUpdate = listTreeItensUser.Where(e => entityIDsToUpdate.Contains(e.ListTreeItemId)).ToList();
+                    // The local rows whose user is in the batch's user ids and whose item is in the
+                    // batch's item ids; each is kept as its (UserId, ListTreeItemId) pair.
+                    var entityIDsToUpdate = App.Database.ListTreeItemsUser.GetAllAsync(e => idsSubsUser.Contains(e.UserId) && idsSubsItem.Contains(e.ListTreeItemId)).Result.Select(e => (e.UserId, e.ListTreeItemId)).ToArray();
+                    var entityListToUpdate = listTreeItensUser.Where(e => entityIDsToUpdate.Contains((e.UserId, e.ListTreeItemId))).ToList();
                     entityToUpdate.AddRange(entityIDsToUpdate);
                     skip = skip + take;
                 }
 
-                // Because existence is tracked by item id alone, an item already present for any
-                // matched user is not inserted for another user in the payload.
-                var entityIDsToInsert = entityIDItem.Where(e => !entityToUpdate.Contains(e)).ToArray();
-                var entityListToInsert = listTreeItensUser.Where(e => entityIDsToInsert.Contains(e.ListTreeItemId) && !e.IsDeleted).ToList();
+                // Existence is tracked by the pair, so an item already held by one user is still
+                // inserted for another user in the payload.
+                var entityIDsToInsert = listTreeItensUser.Select(e => (e.UserId, e.ListTreeItemId)).Where(e => !entityToUpdate.Contains(e)).ToArray();
+                var entityListToInsert = listTreeItensUser.Where(e => entityIDsToInsert.Contains((e.UserId, e.ListTreeItemId)) && !e.IsDeleted).ToList();
 
                 if (entityListToInsert.Any())
                 {

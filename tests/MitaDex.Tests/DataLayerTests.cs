@@ -51,6 +51,9 @@ namespace MitaDex.Tests
             Assert.Equal("Bia", answer.Value);
             Assert.Equal("Name?", answer.FormQuestion.Text);
             Assert.Null(answer.Task);
+
+            // And the other way: a question read with its children holds its answers.
+            Assert.Equal(2, database.FormQuestions.GetWithChildrenAsync(question.Id).Result.FormTaskAnswer.Count);
         }
     }
 }

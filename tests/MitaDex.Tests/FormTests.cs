@@ -61,6 +61,9 @@ namespace MitaDex.Tests
             var screen = session.Tap("Terminar atividade");
             Assert.StartsWith("== FormTaskAnswerPage", screen);
             Assert.Contains("Por favor preencha o Extintor verificado!", screen);
+            // An answer typed and then cleared is missing too.
+            session.Do("type 5 Não", "type 5");
+            Assert.StartsWith("== FormTaskAnswerPage", session.Tap("Terminar atividade"));
 
             var photo = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "mitadex-photo.png");
             System.IO.File.WriteAllBytes(photo, Convert.FromBase64String(session.Store.FileContents.Values.Single().Stream));
@@ -113,7 +116,10 @@ namespace MitaDex.Tests
 
             screen = session.Tap("Vistoria bloco B");
             Assert.StartsWith("== FormTaskAnswerPopupPage", screen);
-            session.Do($"type {session.Number("entry \"\"")} Sim");
+            var answer = session.Number("entry \"\"");
+            session.Do($"type {answer} Não", $"type {answer}");
+            Assert.StartsWith("== FormTaskAnswerPopupPage", session.Tap("Terminar atividade"));
+            session.Do($"type {answer} Sim");
             screen = session.Tap("Terminar atividade");
 
             Assert.StartsWith("== FormTaskAnswerPage", screen);
@@ -141,6 +147,9 @@ namespace MitaDex.Tests
 
             session.Do("tap 2", "tap 2", "tap 3", "tap 4");
             session.Tap("Selecionar");
+            session.Do("type 4");
+            Assert.StartsWith("== FormPage", session.Tap("Terminar atividade"));
+            session.Do("type 4 Ana Souza");
             screen = session.Tap("Terminar atividade");
 
             Assert.StartsWith("== FavoritesPage", screen);
@@ -296,11 +305,11 @@ namespace MitaDex.Tests
         }
 
         [Fact]
-        public void Each_repeated_section_keeps_its_own_pictures_when_the_task_is_reopened_and_submitted()
+        public void Each_repeated_section_keeps_its_place_and_its_own_pictures_when_the_task_is_reopened_and_submitted()
         {
             using var session = new Session();
             OpenFavouriteFormInCampinas(session);
-            session.Do($"type {session.Number("Foto do item")} um");
+            // The first Itens gets only its picture, the second its text and its picture.
             session.Answers.Enqueue(Picture("mitadex-one.png", SkiaSharp.SKColors.Red));
             session.Do($"tap {session.Number("Foto do item") + 1}");
             session.Tap("button Repeat");
@@ -313,10 +322,18 @@ namespace MitaDex.Tests
                 .Select(a => JsonConvert.DeserializeObject<string[]>((string)a["Value"]).Single()).ToList();
             var contents = pictures.Select(p => session.Store.FileContents[p].Stream).ToList();
             Assert.Equal(2, contents.Distinct().Count());
+            // As on a device that has one picture's answer from the server, without its file: it is
+            // fetched, and the other keeps the file it has.
+            var name = pictures[1];
+            var fetched = App.Database.FormTaskAnswers.GetAllAsync(a => a.Value.Contains(name)).Result.Single();
+            fetched.Stream = null;
+            App.Database.FormTaskAnswers.UpdateAsync(fetched).Wait();
 
             session.Do("back");
             session.Tap("Histórico");
-            session.Tap("Inspeção de campo");
+            var screen = session.Tap("Inspeção de campo");
+            Assert.True(screen.IndexOf("image (picture)") < screen.IndexOf("entry \"dois\""));
+            Assert.Equal(2, screen.Split('\n').Count(l => l.Contains("image (picture)")));
             session.Tap("edit_blue");
             session.Tap("Terminar atividade");
 

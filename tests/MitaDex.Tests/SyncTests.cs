@@ -35,6 +35,24 @@ namespace MitaDex.Tests
         }
 
         [Fact]
+        public void A_download_that_fails_is_asked_for_again_at_the_next_sync()
+        {
+            using var session = new Session();
+            var tasks = session.Store.Tables["tasks"];
+            tasks[0]["Name"] = "Checklist semanal revisado";
+            tasks[0]["UpdateDate"] = DateTimeOffset.UtcNow;
+            // A row the server cannot read makes it answer the download with an error.
+            var updated = tasks[1]["UpdateDate"].DeepClone();
+            tasks[1]["UpdateDate"] = "?";
+            Assert.Contains("[alert]", session.Tap("icon_refresh_white"));
+
+            tasks[1]["UpdateDate"] = updated;
+            session.Tap("icon_refresh_white");
+
+            Assert.Equal("Checklist semanal revisado", App.Database.Tasks.GetAsync((string)tasks[0]["Id"]).Result.Name);
+        }
+
+        [Fact]
         public void A_task_answered_on_the_device_goes_up_and_is_marked_synced()
         {
             using var session = new Session();

@@ -75,12 +75,12 @@ namespace MitaDex.Data.Entities
         public virtual Tenant Tenant { get; set; }
 
         /// <summary>
-        /// These lists carry the ManyToOne attribute, not OneToMany.
+        /// The rows that name this question through their FormQuestionId.
         /// </summary>
-        [ManyToOne(CascadeOperations = CascadeOperation.CascadeRead, ReadOnly = true)]
+        [OneToMany(CascadeOperations = CascadeOperation.CascadeRead, ReadOnly = true)]
         public virtual List<FormQuestion_i18n> FormQuestion_i18n { get; set; }
 
-        [ManyToOne(CascadeOperations = CascadeOperation.CascadeRead, ReadOnly = true)]
+        [OneToMany(CascadeOperations = CascadeOperation.CascadeRead, ReadOnly = true)]
         public virtual List<FormTaskAnswer> FormTaskAnswer { get; set; }
     }
 }

@@ -273,11 +273,12 @@ namespace MitaDex.ViewModels.Pages
 
 
                 // This keeps one answer per stored section unique id, ordered by that answer's
-                // Position. Each entry becomes one section of the rebuilt form, so a repeated
-                // section appears once for each unique id it was saved under.
+                // SectionSequence, the section's place when it was saved. Each entry becomes one
+                // section of the rebuilt form, so a repeated section appears once for each unique
+                // id it was saved under.
                 var formTaskAnswers = task.FormTaskAnswer
-                                            .Select(a => new FormTaskAnswer { SectionUniqueId = a.SectionUniqueId, FormQuestionId = a.FormQuestionId, Value = a.Value, Position = a.Position })
-                                            .DistinctBy(a => a.SectionUniqueId).OrderBy(a => a.Position).ToList();
+                                            .Select(a => new FormTaskAnswer { SectionUniqueId = a.SectionUniqueId, FormQuestionId = a.FormQuestionId, Value = a.Value, Position = a.Position, SectionSequence = a.SectionSequence })
+                                            .DistinctBy(a => a.SectionUniqueId).OrderBy(a => a.SectionSequence).ToList();
 
                 Form form2 = new Form();
                 form2.FormSection = new List<FormSection>();
@@ -307,14 +308,14 @@ namespace MitaDex.ViewModels.Pages
 
                     special.ForEach(s =>
                     {
-                        // A special section is placed right after the copy of the form section one
-                        // position before it. That copy is found through sectionIdMapping, so the
-                        // earlier section must already be mapped. Working in Position order lets a
-                        // run of unanswered sections chain one after another.
+                        // A special section is placed right after the copy of the nearest earlier
+                        // unlinked form section, which sectionIdMapping always holds (linked
+                        // sections may have no copy). Working in Position order lets a run of
+                        // unanswered sections chain one after another.
                         if (s.Position > 0)
                         {
                             newSectionId = Guid.NewGuid();
-                            sectionBefore = Form.FormSection.Find(originalSection => originalSection.Position == s.Position - 1).Id; ///Encontra a seção do Form original onde a special deveria ser posicionada
+                            sectionBefore = Form.FormSection.Last(originalSection => originalSection.Position < s.Position && originalSection.LinkedQuestionId == null).Id; ///Encontra a seção do Form original onde a special deveria ser posicionada
                             form2.FormSection.Insert(form2.FormSection.IndexOf(form2.FormSection.Find(section => section.Id == sectionIdMapping[sectionBefore])) + 1, FormHelper.CopySection(s, newSectionId, isEnabled: true)); ///Encontra a seção onde deveria inserir a special (usa o mapeamento para encontrar o correspondente no form2) e insere
                             sectionIdMapping[s.Id] = newSectionId;
                         }
@@ -405,13 +406,13 @@ namespace MitaDex.ViewModels.Pages
                     }
                     else
                     {
-                        task.FormTaskAnswer.ForEach(e =>
+                        answers.ForEach(e =>
                         {
 
                             var answer = e;
-                            // Every answer gets JSON arrays of the streams and formats returned
-                            // for its Id. An answer with no files gets empty arrays, and order
-                            // follows the server response.
+                            // Each fetched answer gets JSON arrays of the streams and formats
+                            // returned for its Id, in the order of the server response. The other
+                            // answers keep theirs.
                             answer.Stream = JsonConvert.SerializeObject(filesData.Where(f => f.Id == e.Id.ToString()).Select(f => f.Stream).ToList());
                             answer.Format = JsonConvert.SerializeObject(filesData.Where(f => f.Id == e.Id.ToString()).Select(f => f.Format).ToList());
                         });
@@ -616,9 +617,9 @@ namespace MitaDex.ViewModels.Pages
             {
                 foreach (var question in section.Questions)
                 {
-                    // A required question fails only when Value is null, so an empty string passes
-                    // here. Such an answer is then skipped at save.
-                    question.Error = question.Required && question.Value == null;
+                    // A required question fails when Value is null or empty, which the save would
+                    // skip.
+                    question.Error = question.Required && string.IsNullOrEmpty(question.Value);
                 }
             }
 

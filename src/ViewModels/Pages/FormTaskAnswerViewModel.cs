@@ -320,15 +320,17 @@ namespace MitaDex.ViewModels.Pages
                 }
 
                 // Collapses the saved answers to one entry per SectionUniqueId, ordered by
-                // Position. Each distinct answered section instance becomes one cloned section
-                // below, so repeated sections come back as separate copies.
+                // SectionSequence, the section's place when it was saved. Each distinct answered
+                // section instance becomes one cloned section below, so repeated sections come
+                // back as separate copies.
                 var taskAnswers = Task.FormTaskAnswer.Select(a => new FormTaskAnswer()
                 {
                     SectionUniqueId = a.SectionUniqueId,
                     FormQuestionId = a.FormQuestionId,
                     Value = a.Value,
-                    Position = a.Position
-                }).DistinctBy(a => a.SectionUniqueId).OrderBy(a => a.Position).ToList();
+                    Position = a.Position,
+                    SectionSequence = a.SectionSequence
+                }).DistinctBy(a => a.SectionUniqueId).OrderBy(a => a.SectionSequence).ToList();
 
                 var FormClone = new Data.Entities.Form();
                 FormClone.FormSection = new List<FormSection>();
@@ -463,11 +465,11 @@ namespace MitaDex.ViewModels.Pages
                     }
                     else
                     {
-                        Task.FormTaskAnswer.ForEach((e) =>
+                        answersFiles.ForEach((e) =>
                         {
-                            // Stream and Format are set to JSON arrays of every returned file for
-                            // that answer Id, in the order returned. Answers with no returned file
-                            // get "[]".
+                            // Each fetched answer's Stream and Format are set to JSON arrays of the
+                            // files returned for its Id, in the order returned. The other answers
+                            // keep theirs.
                             e.Stream = JsonConvert.SerializeObject(files.Where(f => f.Id == e.Id.ToString()).Select(f => f.Stream).ToList());
                             e.Format = JsonConvert.SerializeObject(files.Where(f => f.Id == e.Id.ToString()).Select(f => f.Format).ToList());
                         });
@@ -633,9 +635,9 @@ namespace MitaDex.ViewModels.Pages
             {
                 foreach (var question in section.Questions)
                 {
-                    // Only null counts as missing, so an empty string passes the required check.
-                    // Every question's Error is reset on each call.
-                    question.Error = question.Required && question.Value == null;
+                    // Null and empty both count as missing. Every question's Error is reset on each
+                    // call.
+                    question.Error = question.Required && string.IsNullOrEmpty(question.Value);
                 }
             }
 

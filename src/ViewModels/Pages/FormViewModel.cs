@@ -245,6 +245,7 @@ namespace MitaDex.ViewModels.Pages
             }
             catch (Exception ex)
             {
+                DialogService.ShowError(Resources.Translation.ErrorMessage);
                 App.Trace(ex.StackTrace);
             }
             // Runs after both success and failure, so the loading dialog never stays open when the
@@ -377,9 +378,8 @@ namespace MitaDex.ViewModels.Pages
             {
                 foreach (var question in section.Questions)
                 {
-                    // Only a null value counts as missing; an empty string passes here even though
-                    // submit then stores no answer for it.
-                    question.Error = question.Required && question.Value == null;
+                    // A null or empty value counts as missing, as submit stores no answer for it.
+                    question.Error = question.Required && string.IsNullOrEmpty(question.Value);
                 }
             }
             // A location is always required; without one the submit stops.
