@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using Xamarin.Forms;
 
@@ -53,7 +54,7 @@ namespace MitaDex.Elements
                 Text = null;
                 return;
             }
-            var units = string.Format("{0:#,##0}", cents / 100).Replace(",", Divider);
+            var units = string.Format(CultureInfo.InvariantCulture, "{0:#,##0}", cents / 100).Replace(",", Divider);
             Text = $"{Symbol} {units}{DecimalDivider}{cents % 100:00}".Trim();
         }
     }

@@ -60,15 +60,15 @@ namespace MitaDex.Elements
                 {
                     foreach (var file in files)
                     {
-                        var fileStream = await file.OpenReadAsync();
+                        using var fileStream = await file.OpenReadAsync();
                         string base64Image = await ImageConverterHelper.ConvertToBase64(fileStream);
                         base64Image = ImageResizerHelper.ResizeImage(base64Image);
 
                         Streams.Add(base64Image);
 
                         // The stored name is a new GUID plus the original extension with its dot,
-                        // so "photo.jpg" becomes "<guid>.jpg".
-                        var fileName = Guid.NewGuid().ToString() + file.FileName.Substring(file.FileName.LastIndexOf("."));
+                        // so "photo.jpg" becomes "<guid>.jpg"; a name without one adds nothing.
+                        var fileName = Guid.NewGuid().ToString() + System.IO.Path.GetExtension(file.FileName);
                         FileNames.Add(fileName);
 
                         this.Children.Add(new CustomFileLabel(fileName, OnCloseClicked, FileType, base64Image));
@@ -78,7 +78,7 @@ namespace MitaDex.Elements
                 }
                 else if(pickerFile != null)
                 {
-                    var fileStream = await pickerFile.OpenReadAsync();
+                    using var fileStream = await pickerFile.OpenReadAsync();
 
                     // Single mode keeps one file. The old label is removed while the lists still
                     // hold its entry, because OnCloseClicked indexes into them, and only then are
@@ -101,7 +101,7 @@ namespace MitaDex.Elements
 
                     Streams.Add(base64Image);
 
-                    var fileName = Guid.NewGuid().ToString() + pickerFile.FileName.Substring(pickerFile.FileName.LastIndexOf("."));
+                    var fileName = Guid.NewGuid().ToString() + System.IO.Path.GetExtension(pickerFile.FileName);
                     FileNames.Add(fileName);
 
                     this.Children.Add(new CustomFileLabel(fileName, OnCloseClicked, FileType, base64Image));
@@ -153,7 +153,7 @@ namespace MitaDex.Elements
 
                         if (file != null)
                         {
-                            var fileStream = await file.OpenReadAsync();
+                            using var fileStream = await file.OpenReadAsync();
 
                             // Same single-file replacement as the pick path: remove the old label
                             // before clearing the lists.
@@ -171,7 +171,7 @@ namespace MitaDex.Elements
 
                             Streams.Add(base64Image);
 
-                            var fileName = Guid.NewGuid().ToString() + file.FileName.Substring(file.FileName.LastIndexOf("."));
+                            var fileName = Guid.NewGuid().ToString() + System.IO.Path.GetExtension(file.FileName);
                             FileNames.Add(fileName);
 
                             this.Children.Add(new CustomFileLabel(fileName, OnCloseClicked, FileType, base64Image));
@@ -181,6 +181,7 @@ namespace MitaDex.Elements
                     }
                     catch (Exception ex)
                     {
+                        DialogService.ShowError(Translation.ErrorMessage);
                         App.Trace(ex.ToString());
                     }
                 };

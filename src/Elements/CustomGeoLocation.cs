@@ -22,7 +22,7 @@ namespace MitaDex.Elements
             BindableProperty.Create(
                 nameof(Value),
                 typeof(string),
-                typeof(CustomScanner),
+                typeof(CustomGeoLocation),
                 String.Empty,
                 BindingMode.TwoWay);
 
@@ -91,7 +91,8 @@ namespace MitaDex.Elements
                 }
                 catch (Exception ex)
                 {
-                    DialogService.HideLoading();
+                    // Takes the loading away and tells the person the capture failed.
+                    DialogService.ShowError(Translation.ErrorMessage);
                     App.Trace(ex.ToString());
                 }
             };

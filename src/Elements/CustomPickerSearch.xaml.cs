@@ -31,29 +31,29 @@ namespace MitaDex.Elements
             BorderColorProperty = BindableProperty.Create(
                 nameof(BorderColor),
                 typeof(Color),
-                typeof(LocationPicker), Color.FromHex("#929292"), BindingMode.TwoWay);
+                typeof(CustomPickerSearch), Color.FromHex("#929292"), BindingMode.TwoWay);
 
             BorderWidthProperty = BindableProperty.Create(
                 nameof(BorderWidth),
                 typeof(int),
-                typeof(LocationPicker), 2, BindingMode.TwoWay);
+                typeof(CustomPickerSearch), 2, BindingMode.TwoWay);
 
 
             CornerRadiusProperty = BindableProperty.Create(
                 nameof(CornerRadius),
                 typeof(int),
-                typeof(LocationPicker), 5, BindingMode.TwoWay);
+                typeof(CustomPickerSearch), 5, BindingMode.TwoWay);
 
 
             InnerBackgroundColorProperty = BindableProperty.Create(
                 nameof(InnerBackgroundColor),
                 typeof(Color),
-                typeof(LocationPicker), Color.Transparent, BindingMode.TwoWay);
+                typeof(CustomPickerSearch), Color.Transparent, BindingMode.TwoWay);
 
             HasShadowProperty = BindableProperty.Create(
                 nameof(HasShadow),
                 typeof(bool),
-                typeof(LocationPicker), defaultValue: false, BindingMode.TwoWay);
+                typeof(CustomPickerSearch), defaultValue: false, BindingMode.TwoWay);
 
             SelectedItemNameProperty = BindableProperty.Create("SelectedItemName",
                 typeof(string),
@@ -99,10 +99,10 @@ namespace MitaDex.Elements
                 });
             ShowClearButtonProperty = BindableProperty.Create("ShowClearButton",
                 typeof(bool),
-                typeof(LocationPicker), defaultValue: true, BindingMode.TwoWay);
+                typeof(CustomPickerSearch), defaultValue: true, BindingMode.TwoWay);
             ResetColorProperty = BindableProperty.Create("ResetColor",
                 typeof(Color),
-                typeof(LocationPicker), Color.Black, BindingMode.TwoWay);
+                typeof(CustomPickerSearch), Color.Black, BindingMode.TwoWay);
 
 
             // The list is passed to the pop-up as it is; this control never filters or copies it.
@@ -226,13 +226,16 @@ namespace MitaDex.Elements
 
         /// <summary>
         /// Setting SelectedItem to null sets the name to null through its handler, so the name is
-        /// set last to an empty string rather than left null.
+        /// set last to an empty string rather than left null. A question's view model loses its
+        /// value too, as SelectItem gives it one.
         /// </summary>
         private void ClearSelection()
         {
             SelectedItem = null;
             SelectedItemValue = null;
             SelectedItemName = String.Empty;
+            if (this.BindingContext?.GetType() == typeof(ViewModels.Templates.FormQuestionViewModel))
+                ((ViewModels.Templates.FormQuestionViewModel)this.BindingContext).Value = null;
         }
 
         /// <summary>
@@ -260,14 +263,16 @@ namespace MitaDex.Elements
         }
 
         /// <summary>
-        /// Clears the same three values in the same order as ClearSelection, but without going
-        /// through the pop-up.
+        /// Clears the same values in the same order as ClearSelection, but without going through
+        /// the pop-up.
         /// </summary>
         private void Reset_OnTapped(object sender, EventArgs e)
         {
             this.SelectedItem = null;
             this.SelectedItemValue = null;
             this.SelectedItemName = string.Empty;
+            if (this.BindingContext?.GetType() == typeof(ViewModels.Templates.FormQuestionViewModel))
+                ((ViewModels.Templates.FormQuestionViewModel)this.BindingContext).Value = null;
         }
     }
 }

@@ -1,5 +1,6 @@
 using MitaDex.Resources;
 using System;
+using System.Globalization;
 using Xamarin.Forms;
 using System.Text.RegularExpressions;
 
@@ -92,8 +93,8 @@ namespace MitaDex.Elements
                 filterString = String.IsNullOrEmpty(Symbol) ? filterString : filterString.Replace(Symbol, "");
                 filterString = String.IsNullOrEmpty(Divider) ? filterString : filterString.Replace(Divider, "");
 
-                // Digits that overflow a long fail here, so Text is cleared and Value is left as
-                // it was.
+                // Digits that overflow a long fail here, so Text is cleared, and Value with it
+                // below.
                 if (Int64.TryParse(filterString, out TextNumber))
                 {
                     if (MaxValue != null) filterString = TextNumber > MaxValue ? MaxValue.ToString() : filterString;
@@ -102,8 +103,7 @@ namespace MitaDex.Elements
 
 
                     // Value takes the raw digits, then Text gets the formatted form, e.g.
-                    // "1234567" with Divider "." and Symbol "kg" under a comma-grouping culture
-                    // becomes "1.234.567 kg".
+                    // "1234567" with Divider "." and Symbol "kg" becomes "1.234.567 kg".
                     isInternalEvent = true;
                     Value = Regex.Replace(filterString, "[^0-9]", "");
                     isInternalEvent = false;
@@ -112,6 +112,14 @@ namespace MitaDex.Elements
                 else Text = null;
             }
             else Text = null;
+
+            // An emptied field empties Value too; isInternalEvent keeps Text as it is.
+            if (Text == null)
+            {
+                isInternalEvent = true;
+                Value = null;
+                isInternalEvent = false;
+            }
         }
         protected void RemoveEntrySymbols(object source, EventArgs eventArgs)
         {
@@ -124,8 +132,9 @@ namespace MitaDex.Elements
 
         public string formatToWeight(string text)
         {
-            // Convert.ToInt64 turns a null string into 0 and throws on non-numeric text.
-            text = String.Format("{0:#,##0}", Convert.ToInt64(text));
+            // Convert.ToInt64 turns a null string into 0 and throws on non-numeric text. The
+            // invariant culture groups with commas, which Divider then replaces.
+            text = String.Format(CultureInfo.InvariantCulture, "{0:#,##0}", Convert.ToInt64(text));
             // A null Divider removes the separators.
             text = text.Replace(",", Divider);
             text = text + " " + Symbol;

@@ -17,8 +17,9 @@ namespace MitaDex.Elements
         public static BindableProperty HasShadowProperty = BindableProperty.Create(nameof(HasShadow), typeof(bool), typeof(LocationPicker), false, BindingMode.OneWay);
         public static readonly BindableProperty SelectedItemNameProperty = BindableProperty.Create(nameof(SelectedLocationName), typeof(string), typeof(LocationPicker), string.Empty, BindingMode.TwoWay);
         /// <summary>
-        /// Each new id starts a database lookup, and the display name is set only when it finishes.
-        /// If no location matches, the previous name stays. A null id clears the name at once.
+        /// Each new id starts a database lookup, and the display name is set only when it finishes,
+        /// if the id is still the selected one. If no location matches, the previous name stays. A
+        /// null id clears the name at once.
         /// </summary>
         public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create(nameof(SelectedLocation), typeof(string), typeof(LocationPicker), null, BindingMode.TwoWay,
             propertyChanged: async (bindable, value, newValue) =>
@@ -26,7 +27,7 @@ namespace MitaDex.Elements
                 if (newValue != null)
                 {
                     var item = await App.Database.Locations.GetAsync(newValue as string);
-                    if (item != null)
+                    if (item != null && (bindable as LocationPicker).SelectedLocation == newValue as string)
                         (bindable as LocationPicker).SelectedLocationName = item.ToString();
                 }
                 else

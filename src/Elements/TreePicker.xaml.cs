@@ -96,12 +96,13 @@ namespace MitaDex.Elements
                                     propertyChanged: async (bindable, value, newValue) =>
                                     {
                                         // The display name is filled in only after the database
-                                        // lookup completes. If no item matches the id, the
-                                        // previous name stays on screen.
+                                        // lookup completes, if the id is still the selected one.
+                                        // If no item matches the id, the previous name stays on
+                                        // screen.
                                         if (newValue != null)
                                         {
                                             var catalog = await App.Database.ListTreeItems.GetAsync(newValue as string);
-                                            if (catalog != null)
+                                            if (catalog != null && (bindable as TreePicker).SelectedItem == newValue as string)
                                                 (bindable as TreePicker).SelectedItemName = catalog.ToString();
                                         }
                                         else (bindable as TreePicker).SelectedItemName = string.Empty;

@@ -36,7 +36,7 @@ namespace MitaDex.Elements
             BindableProperty.Create(nameof(ListAttribute), typeof(string), typeof(TreeView), null, BindingMode.OneWay, null, null);
 
         public static readonly BindableProperty IdentationProperty =
-            BindableProperty.Create("ListAttribute", typeof(int), typeof(TreeView), 10, BindingMode.OneWay, null, null);
+            BindableProperty.Create(nameof(Identation), typeof(int), typeof(TreeView), 10, BindingMode.OneWay, null, null);
 
 
         public static BindableProperty SelectionBackgroundColorProperty =
@@ -207,8 +207,8 @@ namespace MitaDex.Elements
                 {
                     StackLayout stackLayout = new StackLayout();
 
-                    // ItemsSource must be an IList. Any exception here is caught below, and
-                    // Content keeps its previous tree because it is assigned only after the loop.
+                    // ItemsSource must be an IList. Any exception here is caught and traced below,
+                    // and Content keeps its previous tree because it is assigned only after the loop.
                     for (int index = 0; index < (tree.ItemsSource as IList).Count; index++)
                     {
                         AddNode(tree, stackLayout, (tree.ItemsSource as IList)[index]);
@@ -225,7 +225,10 @@ namespace MitaDex.Elements
 
                     tree.ItemsUpdated?.Invoke(tree, new EventArgs());
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    App.Trace(ex.StackTrace);
+                }
             }
         }
 
@@ -299,7 +302,7 @@ namespace MitaDex.Elements
                             Content = innerStackLayout
                          };
 
-                        if (tree.GroupIcon != null)
+                        // Every group loads its children when it opens, with or without an icon.
                         {
                             // PropertyChanging runs before IsExpanded flips, so a false value here
                             // means the group is about to open.
@@ -344,10 +347,10 @@ namespace MitaDex.Elements
 
                                         // The icon turns 90 degrees on open and back to 0 on
                                         // close, over 250 ms.
-                                        groupImage.RotateTo(90.0, 250, Easing.SinInOut);
+                                        groupImage?.RotateTo(90.0, 250, Easing.SinInOut);
                                     }
                                     else
-                                        groupImage.RotateTo(0.0, 250, Easing.SinInOut);
+                                        groupImage?.RotateTo(0.0, 250, Easing.SinInOut);
                                 }
                             };
                         }

@@ -23,12 +23,13 @@ namespace MitaDex.Helpers
         {
             try
             {
-                var stream = await data.OpenReadAsync();
+                using var stream = await data.OpenReadAsync();
                 // The buffer is sized from the stream length, so the stream must report one, and
-                // the cast assumes it fits in an int.
+                // the cast assumes it fits in an int. It is read until full, as a read may return
+                // fewer bytes.
                 var buffer = new byte[stream.Length];
 
-                await stream.ReadAsync(buffer, 0, (int)stream.Length);
+                await stream.ReadExactlyAsync(buffer, 0, (int)stream.Length);
 
                 return Convert.ToBase64String(buffer);
             }
@@ -49,7 +50,7 @@ namespace MitaDex.Helpers
             {
                 var buffer = new byte[data.Length];
 
-                await data.ReadAsync(buffer, 0, (int)data.Length);
+                await data.ReadExactlyAsync(buffer, 0, (int)data.Length);
 
                 return Convert.ToBase64String(buffer);
             }

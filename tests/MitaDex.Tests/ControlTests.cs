@@ -42,6 +42,8 @@ namespace MitaDex.Tests
             Assert.Contains("entry \"R$ 1,234.56\"", _session.Last);
             Assert.Equal("1500", Question("Peso").Value);
             Assert.Contains("entry \"1,500 kg\"", _session.Last);
+            _session.Do("type 12");
+            Assert.Null(Question("Peso").Value);
         }
 
         [Fact]
@@ -103,6 +105,8 @@ namespace MitaDex.Tests
             _session.Tap("Bruno Lima");
             _session.Tap("Selecionar");
             Assert.Equal("20000000-0000-0000-0000-000000000002", Question("Acompanhante").Value);
+            _session.Do($"tap {_session.Number("Acompanhante") + 2}");
+            Assert.Null(Question("Acompanhante").Value);
         }
 
         [Fact]
@@ -112,9 +116,12 @@ namespace MitaDex.Tests
             _session.Tap("Escanear");
             Assert.Equal("EQ-42", Question("Código do equipamento").Value);
 
-            // A capture that fails takes its loading mask away, and the form takes input again.
+            // A capture that fails takes its loading mask away and says so, and the form takes
+            // input again.
             _session.Answers.Enqueue("norte;oeste");
-            Assert.DoesNotContain("[loading]", _session.Tap("button Coordenadas"));
+            var failed = _session.Tap("button Coordenadas");
+            Assert.DoesNotContain("[loading]", failed);
+            Assert.Contains("[toast] Ocorreu um erro. Tente novamente.", failed);
             _session.Answers.Enqueue("-22.9;-47.06");
             Assert.Contains("map: pin at -22.9;-47.06", _session.Tap("button Coordenadas"));
             Assert.Equal("-22.9;-47.06", Question("Coordenadas").Value);
@@ -149,6 +156,13 @@ namespace MitaDex.Tests
             _session.Do($"tap {_session.Number("image (picture)") }");
             screen = _session.Do($"tap {_session.Number("Enviar Imagem") + 2}");
             Assert.Empty(JsonConvert.DeserializeObject<string[]>(Question("Foto").Value));
+
+            // A file whose name has no extension is attached under a name without one.
+            var notes = Path.Combine(Path.GetTempPath(), "mitadex-notes");
+            File.WriteAllText(notes, "notes");
+            _session.Answers.Enqueue(notes);
+            _session.Tap("Enviar arquivo");
+            Assert.DoesNotContain(".", JsonConvert.DeserializeObject<string[]>(Question("Anexos").Value).Single());
         }
     }
 }
