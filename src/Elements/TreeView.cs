@@ -207,8 +207,8 @@ namespace MitaDex.Elements
                 {
                     StackLayout stackLayout = new StackLayout();
 
-                    // ItemsSource must be an IList. Any exception here is caught and traced below,
-                    // and Content keeps its previous tree because it is assigned only after the loop.
+                    // ItemsSource must be an IList. Any exception here is caught and traced below, and
+                    // Content keeps its previous tree because it is assigned only after the loop.
                     for (int index = 0; index < (tree.ItemsSource as IList).Count; index++)
                     {
                         AddNode(tree, stackLayout, (tree.ItemsSource as IList)[index]);

@@ -100,14 +100,20 @@ namespace MitaDex.Tests
             Assert.Contains("Checklist concluído", screen);
             Assert.Contains("Checklist do Bruno", screen);
 
-            session.Tap("icon_awesome_filter");
-            session.Tap("Filtro avançado");
-            session.Do("tap 7");
-            session.Tap("Checklist de segurança");
-            session.Tap("Selecionar");
-            session.Do("tap 9");
-            session.Tap("Extintor verificado");
-            session.Tap("Selecionar");
+            // Opens the filter in advanced mode and chooses the form and question a done task answered.
+            void ChooseTheExtinguisherQuestion()
+            {
+                session.Tap("icon_awesome_filter");
+                session.Tap("Filtro avançado");
+                session.Do("tap 7");
+                session.Tap("Checklist de segurança");
+                session.Tap("Selecionar");
+                session.Do("tap 9");
+                session.Tap("Extintor verificado");
+                session.Tap("Selecionar");
+            }
+
+            ChooseTheExtinguisherQuestion();
             session.Do("type 11 Sim");
             screen = session.Tap("button OK");
 
@@ -117,14 +123,7 @@ namespace MitaDex.Tests
             Assert.DoesNotContain("Checklist semanal", screen);
 
             // Another form drops the question chosen for the first one.
-            session.Tap("icon_awesome_filter");
-            session.Tap("Filtro avançado");
-            session.Do("tap 7");
-            session.Tap("Checklist de segurança");
-            session.Tap("Selecionar");
-            session.Do("tap 9");
-            session.Tap("Extintor verificado");
-            session.Tap("Selecionar");
+            ChooseTheExtinguisherQuestion();
             session.Do("tap 7");
             session.Tap("Inspeção de campo");
             session.Tap("Selecionar");

@@ -82,7 +82,8 @@ namespace MitaDex.ViewModels.Pages
                 DialogService.ShowLoading();
                 // A full reload drops both lists and starts again from the first page.
                 currentPage = 0;
-                // _favoritesStatic is checked too: a search in memory may have left Favorites empty.
+                // _favoritesStatic is checked too: a search in memory may have left Favorites
+                // empty.
                 if (Favorites.Count > 0 || _favoritesStatic.Count > 0)
                 {
                     Favorites.Clear();
@@ -131,7 +132,8 @@ namespace MitaDex.ViewModels.Pages
 
                 TotalForms = await query.CountAsync();
 
-            // Sorted newest first before the page is cut. Example: page 2 skips 20 forms and takes 10.
+            // Sorted newest first before the page is cut. Example: page 2 skips 20 forms and takes
+            // 10.
             var forms = await query.OrderByDescending(t => t.InsertDate).Skip(currentPage * pagesize).Take(pagesize).ToListAsync();
 
             foreach (var form in forms)

@@ -176,8 +176,8 @@ namespace MitaDex.ViewModels.Pages
                             fullLocation.AddRange(allLocations.Where(l => parentList.Contains(l.Code)));
 
                         }
-                        // The matches join their ancestors, and each location is kept once, by code,
-                        // also when it is both a match and the ancestor of another.
+                        // The matches join their ancestors, and each location is kept once, by
+                        // code, also when it is both a match and the ancestor of another.
                         fullLocation.AddRange(locations_filter);
                         fullLocation = fullLocation.DistinctBy(l => l.Code).ToList();
                         locations = fullLocation.BuildLocationTree();
