@@ -280,8 +280,8 @@ namespace MitaDex.ViewModels.Pages
                                             .Select(a => new FormTaskAnswer { SectionUniqueId = a.SectionUniqueId, FormQuestionId = a.FormQuestionId, Value = a.Value, Position = a.Position, SectionSequence = a.SectionSequence })
                                             .DistinctBy(a => a.SectionUniqueId).OrderBy(a => a.SectionSequence).ToList();
 
-                Form form2 = new Form();
-                form2.FormSection = new List<FormSection>();
+                Form formClone = new Form();
+                formClone.FormSection = new List<FormSection>();
                 List<FormSection> special = new List<FormSection>();
                 var sectionIdMapping = new Dictionary<Guid, Guid>();
 
@@ -293,7 +293,7 @@ namespace MitaDex.ViewModels.Pages
                     var referenceSection = FormHelper.OriginalSectionFromQuestionId(Form, a.FormQuestionId.GetValueOrDefault());
                     var referenceSectionID = Guid.Parse(a.SectionUniqueId);
                     sectionIdMapping[referenceSection.Id] = referenceSectionID;
-                    form2.FormSection.Add(FormHelper.CopySection(referenceSection, referenceSectionID, isEnabled: true));
+                    formClone.FormSection.Add(FormHelper.CopySection(referenceSection, referenceSectionID, isEnabled: true));
 
                 });
 
@@ -301,7 +301,7 @@ namespace MitaDex.ViewModels.Pages
                 // order.
                 special = form.FormSection.Where(s => s.LinkedQuestionId == null && !sectionIdMapping.ContainsKey(s.Id)).OrderBy(s => s.Position).ToList(); ///Encontrar sessões especiais
 
-                if (special.Count > 0) ///Encaixar sessões especiais na ordem certa em form2
+                if (special.Count > 0) ///Encaixar sessões especiais na ordem certa em formClone
                 {
                     Guid newSectionId;
                     Guid sectionBefore = Guid.Empty;
@@ -316,14 +316,14 @@ namespace MitaDex.ViewModels.Pages
                         {
                             newSectionId = Guid.NewGuid();
                             sectionBefore = Form.FormSection.Last(originalSection => originalSection.Position < s.Position && originalSection.LinkedQuestionId == null).Id; ///Encontra a seção do Form original onde a special deveria ser posicionada
-                            form2.FormSection.Insert(form2.FormSection.IndexOf(form2.FormSection.Find(section => section.Id == sectionIdMapping[sectionBefore])) + 1, FormHelper.CopySection(s, newSectionId, isEnabled: true)); ///Encontra a seção onde deveria inserir a special (usa o mapeamento para encontrar o correspondente no form2) e insere
+                            formClone.FormSection.Insert(formClone.FormSection.IndexOf(formClone.FormSection.Find(section => section.Id == sectionIdMapping[sectionBefore])) + 1, FormHelper.CopySection(s, newSectionId, isEnabled: true)); ///Encontra a seção onde deveria inserir a special (usa o mapeamento para encontrar o correspondente no formClone) e insere
                             sectionIdMapping[s.Id] = newSectionId;
                         }
                         else
                         {
                             newSectionId = Guid.NewGuid();
                             // A section at position 0 has no predecessor and goes to the top.
-                            form2.FormSection.Insert(0, FormHelper.CopySection(s, newSectionId, isEnabled: true)); ///Posiciona special no topo do form2
+                            formClone.FormSection.Insert(0, FormHelper.CopySection(s, newSectionId, isEnabled: true)); ///Posiciona special no topo do formClone
                             sectionIdMapping[s.Id] = newSectionId;
                         }
 
@@ -337,7 +337,7 @@ namespace MitaDex.ViewModels.Pages
                 EditEnabled = task.Status != TaskStatus.Done.ToString();
 
                 List<FormSectionViewModel> sections = new List<FormSectionViewModel>();
-                foreach (var section in form2.FormSection)
+                foreach (var section in formClone.FormSection)
                 {
 
                     sections.Add(CreateSectionViewModel(section, isRepeat: false, originalSectionId: section.Id, isEnabled: EditEnabled));
@@ -409,12 +409,11 @@ namespace MitaDex.ViewModels.Pages
                         answers.ForEach(e =>
                         {
 
-                            var answer = e;
                             // Each fetched answer gets JSON arrays of the streams and formats
                             // returned for its Id, in the order of the server response. The other
                             // answers keep theirs.
-                            answer.Stream = JsonConvert.SerializeObject(filesData.Where(f => f.Id == e.Id.ToString()).Select(f => f.Stream).ToList());
-                            answer.Format = JsonConvert.SerializeObject(filesData.Where(f => f.Id == e.Id.ToString()).Select(f => f.Format).ToList());
+                            e.Stream = JsonConvert.SerializeObject(filesData.Where(f => f.Id == e.Id.ToString()).Select(f => f.Stream).ToList());
+                            e.Format = JsonConvert.SerializeObject(filesData.Where(f => f.Id == e.Id.ToString()).Select(f => f.Format).ToList());
                         });
                         DialogService.HideLoading();
                     }
@@ -445,7 +444,6 @@ namespace MitaDex.ViewModels.Pages
                 DialogService.ShowError(Resources.Translation.ErrorMessage);
                 App.Trace(e.StackTrace);
             }
-            await System.Threading.Tasks.Task.CompletedTask;
 
         }
 

@@ -250,7 +250,7 @@ namespace MitaDex.ViewModels.Pages
                 catch (Exception er)
                 {
                     DialogService.ShowError(Translation.ErrorMessage);
-                    App.Trace(er.StackTrace, "OnSubmitClicked", "C:\\Users\\solvelio\\Source\\Repos\\Flowy.APP\\MitaDex\\MitaDex\\MitaDex\\ViewModels\\Pages\\FormTaskAnswerViewModel.cs");
+                    App.Trace(er.StackTrace);
                 }
                 finally
                 {
@@ -361,32 +361,24 @@ namespace MitaDex.ViewModels.Pages
                     // insert point.
                     sections.ForEach(s =>
                     {
-                        try
+                        if (s.Position > 0)
                         {
-                            if (s.Position > 0)
-                            {
-                                Guid newSectionId = Guid.NewGuid();
-                                // The nearest earlier unlinked section by Position is used as the
-                                // anchor. Last throws if there is none, and the mapping lookup
-                                // throws if the anchor was never mapped. Either exception goes to
-                                // the outer catch and the page shows the error.
-                                sectionBefore = OriginalForm.FormSection.Last(originalSection => originalSection.Position < s.Position && originalSection.LinkedQuestionId == null).Id;
-                                FormClone.FormSection.Insert(FormClone.FormSection.IndexOf(FormClone.FormSection.Find(section => section.Id == sectionIdMapping[sectionBefore])) + 1, Helpers.FormHelper.CopySection(s, newSectionId, true));
-                                sectionIdMapping[s.Id] = newSectionId;
-                            }
-                            else
-                            {
-                                Guid newSectionId = Guid.NewGuid();
-                                // A section at Position 0 or lower has no anchor, so it goes
-                                // first.
-                                FormClone.FormSection.Insert(0, Helpers.FormHelper.CopySection(s, newSectionId, true));
-                                sectionIdMapping[s.Id] = newSectionId;
-                            }
+                            Guid newSectionId = Guid.NewGuid();
+                            // The nearest earlier unlinked section by Position is used as the
+                            // anchor. Last throws if there is none, and the mapping lookup
+                            // throws if the anchor was never mapped. Either exception goes to
+                            // the outer catch and the page shows the error.
+                            sectionBefore = OriginalForm.FormSection.Last(originalSection => originalSection.Position < s.Position && originalSection.LinkedQuestionId == null).Id;
+                            FormClone.FormSection.Insert(FormClone.FormSection.IndexOf(FormClone.FormSection.Find(section => section.Id == sectionIdMapping[sectionBefore])) + 1, Helpers.FormHelper.CopySection(s, newSectionId, true));
+                            sectionIdMapping[s.Id] = newSectionId;
                         }
-                        catch (Exception)
+                        else
                         {
-
-                            throw;
+                            Guid newSectionId = Guid.NewGuid();
+                            // A section at Position 0 or lower has no anchor, so it goes
+                            // first.
+                            FormClone.FormSection.Insert(0, Helpers.FormHelper.CopySection(s, newSectionId, true));
+                            sectionIdMapping[s.Id] = newSectionId;
                         }
                     });
                 }
@@ -437,10 +429,10 @@ namespace MitaDex.ViewModels.Pages
                     // gives two entries with the same answer Id.
                     if (answer.Value.Contains("["))
                     {
-                        string[] fileName = JsonConvert.DeserializeObject<string[]>(answer.Value);
-                        foreach (var filess in fileName)
+                        string[] fileNames = JsonConvert.DeserializeObject<string[]>(answer.Value);
+                        foreach (var fileName in fileNames)
                         {
-                            filesToSend.Add(new FileSendDto() { Id = answer.Id.ToString(), Value = filess });
+                            filesToSend.Add(new FileSendDto() { Id = answer.Id.ToString(), Value = fileName });
                         }
                     }
                     else
@@ -449,9 +441,7 @@ namespace MitaDex.ViewModels.Pages
                     }
                 }
 
-                bool hasInternet = await HasInternetAccess();
-
-                if (hasInternet && answersFiles.Count > 0)
+                if (await HasInternetAccess() && answersFiles.Count > 0)
                 {
                     DialogService.ShowLoading(Translation.SyncDataFiles + Translation.Ellipsis);
                     var files = await SyncService.GetFilesDataAsync(filesToSend);
@@ -499,7 +489,7 @@ namespace MitaDex.ViewModels.Pages
             catch (Exception ex)
             {
                 DialogService.ShowError(Translation.ErrorMessage);
-                App.Trace(ex.StackTrace, "LoadDataAsync", "C:\\Users\\solvelio\\Source\\Repos\\Flowy.APP\\MitaDex\\MitaDex\\MitaDex\\ViewModels\\Pages\\FormTaskAnswerViewModel.cs");
+                App.Trace(ex.StackTrace);
             }
         }
 
