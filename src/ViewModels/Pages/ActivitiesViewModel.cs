@@ -79,7 +79,7 @@ namespace MitaDex.ViewModels.Pages
 
         private void OnFilterClicked(object obj)
         {
-            Shell.Current.GoToAsync($"FilterPage" + $"?{nameof(Views.Pages.FilterPage.LocationID)}={LocationID}&{nameof(Views.Pages.FilterPage.StatusID)}={StatusID}", true);
+            Shell.Current.GoToAsync($"FilterPage?{nameof(Views.Pages.FilterPage.LocationID)}={LocationID}&{nameof(Views.Pages.FilterPage.StatusID)}={StatusID}", true);
         }
 
         /// <summary>
@@ -130,7 +130,6 @@ namespace MitaDex.ViewModels.Pages
                 IsBusy = false;
                 DialogService.HideLoading();
             }          
-            await Task.CompletedTask;
         }
 
         /// <summary>
@@ -220,14 +219,14 @@ namespace MitaDex.ViewModels.Pages
 
                 else
                 {
-                    userName = (await ((IAuditedRepository<User>)App.Database.Users).GetAsync(task.InsertUser))
+                    userName = (await App.Database.Users.GetAsync(task.InsertUser))
                         ?.Name;
                     userIDToName.Add(task.InsertUser, userName);
                 }
 
                 // Example: FriendlyId 42 and name "Fix pump" give "42 Fix pump".
                 task.Name = task.FriendlyId.ToString() + " " +  task.Name;
-                task.Location = await ((IAuditedRepository<Location>)App.Database.Locations).GetAsync(task.LocationId);
+                task.Location = await App.Database.Locations.GetAsync(task.LocationId);
 
                 
 
@@ -243,7 +242,6 @@ namespace MitaDex.ViewModels.Pages
             Activities = Tools.Cast<List<ActivityViewModel>>(_activitiesStatic);
             // Example: 25 matches with 20 shown leaves CanLoadMore true.
             CanLoadMore = Activities.Count < TotalTasks;
-            await Task.CompletedTask;
         }
 	}
 }

@@ -40,13 +40,11 @@ namespace MitaDex.ViewModels.Pages
         {
             // ApiHelper is asked only when the device reports internet access; otherwise the
             // result is false.
-            var hasInternet = Connectivity.NetworkAccess == NetworkAccess.Internet ? await ApiHelper.CheckConnectivity() : false;
-            return hasInternet;
+            return Connectivity.NetworkAccess == NetworkAccess.Internet && await ApiHelper.CheckConnectivity();
         }
         public bool HasInternetAccessWifi()
         {
-            bool hasInternet = Connectivity.NetworkAccess == NetworkAccess.Internet ? ApiHelper.CheckConnectivityWifi() : false;
-            return hasInternet;
+            return Connectivity.NetworkAccess == NetworkAccess.Internet && ApiHelper.CheckConnectivityWifi();
         }
 
         public bool IsBusy

@@ -93,7 +93,6 @@ namespace MitaDex.ViewModels.Pages
                 DialogService.HideLoading();
                 IsBusy = false;
             }            
-            await Task.CompletedTask;
         }
 
         private async void OnLoadMoreClicked(object obj)
@@ -151,7 +150,6 @@ namespace MitaDex.ViewModels.Pages
 
             // Example: 20 loaded of 25 matches leaves CanLoadMore true.
             CanLoadMore = Favorites.Count < TotalForms;
-            await Task.CompletedTask;
         }
 
         /// <summary>
@@ -201,9 +199,7 @@ namespace MitaDex.ViewModels.Pages
         /// </summary>
         public void PerformFilter()
         {
-            List<FavoriteViewModel> tempList = new List<FavoriteViewModel>();
-            tempList = _favoritesStatic.Where(a => a.Name.ToLower().Contains(SearchText?.ToLower())).ToList();
-            Favorites = tempList;
+            Favorites = _favoritesStatic.Where(a => a.Name.ToLower().Contains(SearchText?.ToLower())).ToList();
         }
     }
 }

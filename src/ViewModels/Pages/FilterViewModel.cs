@@ -238,7 +238,7 @@ namespace MitaDex.ViewModels.Pages
 
                 if (sectionsIds != null)
                 {
-                    List<FormQuestion> questions = await App.Database.FormQuestions.GetAllAsync(q => sectionsIds.Contains(q.FormSectionId)); ;
+                    List<FormQuestion> questions = await App.Database.FormQuestions.GetAllAsync(q => sectionsIds.Contains(q.FormSectionId));
                     Questions = questions.Select(f => new PickerItem { Id = f.Id.ToString(), Name = f.Label, Value = f.Id.ToString() }).ToList();                
                     // A question of the form chosen before is dropped, here and in FilterHelper.
                     QuestionID = null;

@@ -17,7 +17,7 @@ namespace MitaDex.ViewModels.Pages
     {
         #region Private properties
 
-        private bool _IsSearchVisible;
+        private bool _isSearchVisible;
         private string _searchText;
         private List<FormAdHocViewModel> _adHocs;
         private List<FormAdHocViewModel> _adHocsStatic = null;
@@ -28,8 +28,8 @@ namespace MitaDex.ViewModels.Pages
 
         public bool IsSearchVisible
         {
-            get => _IsSearchVisible;
-            set => SetProperty(ref _IsSearchVisible, value, nameof(IsSearchVisible));
+            get => _isSearchVisible;
+            set => SetProperty(ref _isSearchVisible, value, nameof(IsSearchVisible));
         }
 
         public string SearchText

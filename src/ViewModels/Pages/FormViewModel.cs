@@ -251,7 +251,6 @@ namespace MitaDex.ViewModels.Pages
             // Runs after both success and failure, so the loading dialog never stays open when the
             // form cannot be loaded.
             DialogService.HideLoading();
-            await Task.CompletedTask;
         }
 
         /// <summary>
@@ -266,8 +265,8 @@ namespace MitaDex.ViewModels.Pages
 
             if (formerSection != null)
             {
-                var countLinkedRelatedOtherSections = GatherLinkedSectionIds(formerSectionId.ToString()).Count();
-                Sections.Insert(Sections.IndexOf(formerSection) + countLinkedRelatedOtherSections + 1, newSection);
+                var linkedSectionCount = GatherLinkedSectionIds(formerSectionId.ToString()).Count();
+                Sections.Insert(Sections.IndexOf(formerSection) + linkedSectionCount + 1, newSection);
             }
         }
 
@@ -280,8 +279,8 @@ namespace MitaDex.ViewModels.Pages
             var sectionToRemove = Sections.FirstOrDefault(s => s.Section.Id.Equals(id));
             if (sectionToRemove != null)
             {
-                var sectionLinkedOtherSectionsRelated = GatherLinkedSectionIds(id.ToString());
-                foreach (var sectionId in sectionLinkedOtherSectionsRelated)
+                var linkedSectionIds = GatherLinkedSectionIds(id.ToString());
+                foreach (var sectionId in linkedSectionIds)
                     Sections.Remove(Sections.First(s => s.Section.Id.Equals(Guid.Parse(sectionId))));
 
                 Sections.Remove(sectionToRemove);
@@ -310,18 +309,18 @@ namespace MitaDex.ViewModels.Pages
 
             if (sectionsForInserting != null && sectionsForInserting.Count > 0)
             {
-                var sectionLinkedOtherSectionsRelatedAndCurrentAddSections = GatherLinkedSectionIds(referenceSectionId.ToString()).Count();
+                var startingIndex = GatherLinkedSectionIds(referenceSectionId.ToString()).Count();
                 foreach (var section in sectionsForInserting)
                 {
                     var newSection = CreateSectionViewModel(section.Section);
-                    sectionLinkedOtherSectionsRelatedAndCurrentAddSections++;
+                    startingIndex++;
 
                     // The held FormSection object is the one being changed, so its LinkedSectionId
                     // keeps the latest reference section.
                     newSection.Section.LinkedSectionId = referenceSectionId.ToString();
                     var referenceSection = Sections.FirstOrDefault(s => s.Section.Id.Equals(Guid.Parse(newSection.Section.LinkedSectionId)));
                     if (referenceSection != null)
-                        Sections.Insert(Sections.IndexOf(referenceSection) + (sectionLinkedOtherSectionsRelatedAndCurrentAddSections), newSection);
+                        Sections.Insert(Sections.IndexOf(referenceSection) + startingIndex, newSection);
                 }
             }
         }
@@ -333,8 +332,8 @@ namespace MitaDex.ViewModels.Pages
             var sectionsToBeRemoved = Sections.Where(s => s.Section.LinkedSectionId != null && s.Section.LinkedQuestionId != null && s.Section.LinkedOptionId != null && s.Section.LinkedSectionId.Equals(referenceSectionId.ToString()) && s.Section.LinkedQuestionId.Equals(referenceQuestionId.ToString()) && s.Section.LinkedOptionId.Equals(value)).ToList();
             foreach (var sectionToBeRemoved in sectionsToBeRemoved)
             {
-                var sectionLinkedOtherSectionRelated = GatherLinkedSectionIds(sectionToBeRemoved.Section.Id.ToString());
-                foreach (var sectionId in sectionLinkedOtherSectionRelated)
+                var linkedSectionIds = GatherLinkedSectionIds(sectionToBeRemoved.Section.Id.ToString());
+                foreach (var sectionId in linkedSectionIds)
                     Sections.Remove(Sections.First(s => s.Section.Id.Equals(Guid.Parse(sectionId))));
 
                 Sections.Remove(sectionToBeRemoved);
@@ -354,22 +353,22 @@ namespace MitaDex.ViewModels.Pages
         private List<string> GatherLinkedSectionIds(string referenceSectionId)
         {
             var sectionIds = new List<string>();
-            var allLinkedGuids = new List<string>();
+            var allLinkedIds = new List<string>();
 
             if (referenceSectionId != null)
             {
                 sectionIds.AddRange(Sections.Where(s => s.Section.LinkedSectionId != null && s.Section.LinkedSectionId.Equals(referenceSectionId)).Select(s => s.Section.Id.ToString()));
                 if (sectionIds.Count > 0)
                 {
-                    allLinkedGuids.AddRange(sectionIds);
+                    allLinkedIds.AddRange(sectionIds);
                     foreach (var childSectionId in sectionIds)
                     {
-                        allLinkedGuids.AddRange(GatherLinkedSectionIds(childSectionId));
+                        allLinkedIds.AddRange(GatherLinkedSectionIds(childSectionId));
                     }
                 }
             }
 
-            return allLinkedGuids;
+            return allLinkedIds;
         }
 
         private bool ValidateRequiredFields()

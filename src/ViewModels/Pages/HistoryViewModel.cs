@@ -39,7 +39,7 @@ namespace MitaDex.ViewModels.Pages
         private string _formID;
         private string _questionID;
         private string _answerValue;
-        private bool _ifFiltered;
+        private bool _isFiltered;
 
         /// <summary>
         /// CanLoadMore becomes true only while the loaded count is below TotalTasks from the last
@@ -107,7 +107,7 @@ namespace MitaDex.ViewModels.Pages
             });
         }
 
-        public bool IsFiltered { get => _ifFiltered; set => SetProperty(ref _ifFiltered, value); }
+        public bool IsFiltered { get => _isFiltered; set => SetProperty(ref _isFiltered, value); }
 
 
         public List<HistoryItemViewModel> Activities
@@ -245,7 +245,6 @@ namespace MitaDex.ViewModels.Pages
                 IsBusy = false;
                 DialogService.HideLoading();
             }
-            await Task.CompletedTask;
         }
 
         /// <summary>
@@ -378,7 +377,6 @@ namespace MitaDex.ViewModels.Pages
             Activities = _activitiesStatic.Cast<List<HistoryItemViewModel>>();
             // Load more stays enabled while fewer items have been shown than were counted.
             CanLoadMore = Activities.Count < TotalTasks;
-            await Task.CompletedTask;
         }
     }
 }

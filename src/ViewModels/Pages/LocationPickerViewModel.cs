@@ -82,7 +82,7 @@ namespace MitaDex.ViewModels.Pages
         private void Select()
         {
             if (SelectedItem == null)
-                DialogService.ShowError(@Resources.Translation.MustSelectLevel);
+                DialogService.ShowError(Resources.Translation.MustSelectLevel);
             else
             {
                 SelectedCallback?.Invoke(SelectedItem);
@@ -130,7 +130,7 @@ namespace MitaDex.ViewModels.Pages
             // first.
             Task.Run(async () =>
             {
-                DialogService.ShowLoading(@Resources.Translation.LoadingLocations);
+                DialogService.ShowLoading(Resources.Translation.LoadingLocations);
                 await Task.Delay(200);
                 try
                 {
@@ -138,7 +138,7 @@ namespace MitaDex.ViewModels.Pages
                 }
                 catch (Exception ex)
                 {
-                    DialogService.ShowError(@Resources.Translation.ErrorMessage);
+                    DialogService.ShowError(Resources.Translation.ErrorMessage);
                     App.Trace(ex.StackTrace);
                 }
             });

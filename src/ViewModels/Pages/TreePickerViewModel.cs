@@ -73,14 +73,14 @@ namespace MitaDex.ViewModels.Pages
                 if (OriginOfInformation)
                 {
                     List<ListTreeItemUser> permissions = await App.Database.ListTreeItemsUser.GetAllAsync();
-                    idsPermission = permissions.Select(e => e.ListTreeItemId).ToList<String>();
+                    idsPermission = permissions.Select(e => e.ListTreeItemId).ToList();
 
                     Guid? formSectionId = App.Database.FormQuestions.GetAllAsync(e => e.Id == QuestionId).Result.FirstOrDefault().FormSectionId;
-                    Guid? formIdAux = App.Database.FormSections.GetAllAsync(e => e.Id == formSectionId).Result.FirstOrDefault().FormId;
-                    List<Data.Entities.Task> tasks = await App.Database.Tasks.GetAllAsync(e => e.FormId == formIdAux && e.Status == "Done");
+                    Guid? questionFormId = App.Database.FormSections.GetAllAsync(e => e.Id == formSectionId).Result.FirstOrDefault().FormId;
+                    List<Data.Entities.Task> tasks = await App.Database.Tasks.GetAllAsync(e => e.FormId == questionFormId && e.Status == "Done");
                     if (tasks.Count > 0)
                     {
-                        formId = (Guid)formIdAux;
+                        formId = (Guid)questionFormId;
                     }
                 }
 
@@ -133,14 +133,14 @@ namespace MitaDex.ViewModels.Pages
                     if (OriginOfInformation)
                     {
                         List<ListTreeItemUser> permissions = await App.Database.ListTreeItemsUser.GetAllAsync();
-                        idsPermission = permissions.Select(e => e.ListTreeItemId).ToList<String>();
+                        idsPermission = permissions.Select(e => e.ListTreeItemId).ToList();
 
                         Guid? formSectionId = App.Database.FormQuestions.GetAllAsync(e => e.Id == QuestionId).Result.FirstOrDefault().FormSectionId;
-                        Guid? formIdAux = App.Database.FormSections.GetAllAsync(e => e.Id == formSectionId).Result.FirstOrDefault().FormId;
-                        List<Data.Entities.Task> tasks = await App.Database.Tasks.GetAllAsync(e => e.FormId == formIdAux && e.Status == "Done");
+                        Guid? questionFormId = App.Database.FormSections.GetAllAsync(e => e.Id == formSectionId).Result.FirstOrDefault().FormId;
+                        List<Data.Entities.Task> tasks = await App.Database.Tasks.GetAllAsync(e => e.FormId == questionFormId && e.Status == "Done");
                         if (tasks.Count > 0)
                         {
-                            formId = (Guid)formIdAux;
+                            formId = (Guid)questionFormId;
                         }
                     }
 

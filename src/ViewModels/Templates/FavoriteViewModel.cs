@@ -25,7 +25,7 @@ namespace MitaDex.ViewModels.Templates
 
             // Route and query key come from nameof, so renaming FormPage or its FormId property
             // keeps them in step.
-            Shell.Current.GoToAsync($"{nameof(Views.Pages.FormPage)}" + $"?{nameof(Views.Pages.FormPage.FormId)}={FormId}");
+            Shell.Current.GoToAsync($"{nameof(Views.Pages.FormPage)}?{nameof(Views.Pages.FormPage.FormId)}={FormId}");
         }
 	}
 }
