@@ -127,7 +127,7 @@ namespace MitaDex
                 // Any failure while building the details, such as device info not being available,
                 // returns null instead of throwing, so the Trace overloads still send the event
                 // without properties.
-                Dictionary<string, string> Props = new Dictionary<string, string>
+                return new Dictionary<string, string>
                     {
                       { "User", Application.Current.Properties.ContainsKey("username") ? Application.Current.Properties["username"]?.ToString() : null },
                       { "Date", DateTime.Now.ToUniversalTime().ToString("yyyy-MM-dd HH:mm:ss") },
@@ -140,8 +140,6 @@ namespace MitaDex
                       { "Model", DeviceInfo.Model },
                       { "OSVersion", DeviceInfo.Version.ToString() }
                     };
-
-                return Props;
             }
             catch (Exception)
             {

@@ -38,7 +38,7 @@ namespace MitaDex.Elements
             {
                 Text = text
             };
-            pickButton.Clicked += async (sour, e) =>
+            pickButton.Clicked += async (sender, e) =>
             {  
                 PickOptions opts = new PickOptions();
                 opts.FileTypes = FileType;
@@ -54,7 +54,6 @@ namespace MitaDex.Elements
                 // Only one of results or result is set, depending on isMultiPicker. Both stay null
                 // when the user cancels, so nothing changes.
                 var files = results?.ToList();
-                var pickerFile = result;
 
                 if (files != null)
                 {
@@ -76,9 +75,9 @@ namespace MitaDex.Elements
 
                     UpdateViewModel();
                 }
-                else if(pickerFile != null)
+                else if(result != null)
                 {
-                    using var fileStream = await pickerFile.OpenReadAsync();
+                    using var fileStream = await result.OpenReadAsync();
 
                     // Single mode keeps one file. The old label is removed while the lists still
                     // hold its entry, because OnCloseClicked indexes into them, and only then are
@@ -101,7 +100,7 @@ namespace MitaDex.Elements
 
                     Streams.Add(base64Image);
 
-                    var fileName = Guid.NewGuid().ToString() + System.IO.Path.GetExtension(pickerFile.FileName);
+                    var fileName = Guid.NewGuid().ToString() + System.IO.Path.GetExtension(result.FileName);
                     FileNames.Add(fileName);
 
                     this.Children.Add(new CustomFileLabel(fileName, OnCloseClicked, FileType, base64Image));
@@ -118,19 +117,19 @@ namespace MitaDex.Elements
                 {
                     Text = captureText != null ? captureText : "Capturar "
                 };
-                captureButton.Clicked += async (sour, e) =>
+                captureButton.Clicked += async (sender, e) =>
                 {
                     try
                     {
                         PickOptions opts = new PickOptions();
-                        FileResult results = null;
+                        FileResult file = null;
 
                         // Capture only happens for Images or Videos. Any other FileType leaves
-                        // results null and adds nothing.
+                        // file null and adds nothing.
                         if (FileType == FilePickerFileType.Images)
                         {
                             if (MediaPicker.IsCaptureSupported)
-                                results = await MediaPicker.CapturePhotoAsync();
+                                file = await MediaPicker.CapturePhotoAsync();
                             else
                             {
                                 // The alert is not awaited, so the handler returns at once.
@@ -141,15 +140,13 @@ namespace MitaDex.Elements
                         else if (FileType == FilePickerFileType.Videos)
                         {
                             if (MediaPicker.IsCaptureSupported)
-                                results = await MediaPicker.CaptureVideoAsync();
+                                file = await MediaPicker.CaptureVideoAsync();
                             else
                             {
                                 DialogService.AlertAsync("Captura não suportada neste aparelho.");
                                 return;
                             }
                         }
-
-                        var file = results;
 
                         if (file != null)
                         {
@@ -234,8 +231,7 @@ namespace MitaDex.Elements
         {
             if (viewModel.Value != null)
             {
-                List<String> filesName = new List<string>();
-                filesName = JsonConvert.DeserializeObject<List<string>>(viewModel.Value);
+                List<String> filesName = JsonConvert.DeserializeObject<List<string>>(viewModel.Value);
 
                 List<string> streams = new List<string>();
             

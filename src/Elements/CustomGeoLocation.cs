@@ -64,7 +64,7 @@ namespace MitaDex.Elements
             };
 
             var button = new Button { Text = Translation.Coordinates, HorizontalOptions = LayoutOptions.StartAndExpand };
-            button.Clicked += async (sour, e) =>
+            button.Clicked += async (sender, e) =>
             {
                 try
                 {

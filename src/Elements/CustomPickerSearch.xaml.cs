@@ -71,11 +71,11 @@ namespace MitaDex.Elements
                     if (newValue != null)
                     {
                         if (!string.IsNullOrEmpty(newValue as string))
-                            ((bindable) as CustomPickerSearch)!.SelectedItemName = newValue as string;
+                            (bindable as CustomPickerSearch).SelectedItemName = newValue as string;
                     }
                     else
                     {
-                        ((bindable) as CustomPickerSearch)!.SelectedItemName = null;
+                        (bindable as CustomPickerSearch).SelectedItemName = null;
                     }
                 });
 
@@ -90,11 +90,11 @@ namespace MitaDex.Elements
                     if (newValue != null)
                     {
                         if (!string.IsNullOrEmpty(newValue as string))
-                            ((bindable) as CustomPickerSearch)!.SelectedItem = newValue as string;
+                            (bindable as CustomPickerSearch).SelectedItem = newValue as string;
                     }
                     else
                     {
-                        ((bindable) as CustomPickerSearch)!.SelectedItem = null;
+                        (bindable as CustomPickerSearch).SelectedItem = null;
                     }
                 });
             ShowClearButtonProperty = BindableProperty.Create("ShowClearButton",
@@ -146,7 +146,7 @@ namespace MitaDex.Elements
         {
             get
             {
-                return (string)GetValue(SelectedItemNameProperty)?.ToString();
+                return GetValue(SelectedItemNameProperty)?.ToString();
             }
 
             set

@@ -27,11 +27,11 @@ namespace MitaDex.Elements
         }
         public CustomRadioButton()
         {
-            CheckedChanged += CheckBox_CheckedChanged;
+            CheckedChanged += RadioButton_CheckedChanged;
             TextColor = Color.Pink;
         }
 
-        public void CheckBox_CheckedChanged(object sender, CheckedChangedEventArgs e)
+        public void RadioButton_CheckedChanged(object sender, CheckedChangedEventArgs e)
         {
             FormQuestionViewModel viewModel = (FormQuestionViewModel)BindingContext;
             if(viewModel != null)

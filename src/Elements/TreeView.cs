@@ -257,9 +257,9 @@ namespace MitaDex.Elements
             var listAttributeProp = viewModel.GetType().GetProperty(tree.ListAttribute);
             var groupItems = listAttributeProp?.GetValue(viewModel) as IList;
 
-            // isGroup stays true for entries drawn as leaves: no such property, a value that is
+            // isLeaf stays true for entries drawn as leaves: no such property, a value that is
             // not an IList, or an empty list.
-            var isGroup = true;
+            var isLeaf = true;
             if (groupItems is IList list2)
             {
                 if (listAttributeProp != null)
@@ -303,63 +303,61 @@ namespace MitaDex.Elements
                          };
 
                         // Every group loads its children when it opens, with or without an icon.
+                        // PropertyChanging runs before IsExpanded flips, so a false value here
+                        // means the group is about to open.
+                        itemView.PropertyChanging += (sender, e) =>
                         {
-                            // PropertyChanging runs before IsExpanded flips, so a false value here
-                            // means the group is about to open.
-                            itemView.PropertyChanging += (sender, e) =>
+                            if (e.PropertyName == "IsExpanded")
                             {
-                                if (e.PropertyName == "IsExpanded")
+                                var exp = itemView as Expander;
+                                if (!exp.IsExpanded)
                                 {
-                                    var exp = itemView as Expander;
-                                    if (!exp.IsExpanded)
+                                    var item = (sender as Expander).BindingContext;
+                                    var itType = item.GetType();
+                                    // The type must match exactly. Children come from the
+                                    // Children property, not from ListAttribute.
+                                    if (itType == typeof(Data.Entities.Location))
                                     {
-                                        var item = (sender as Expander).BindingContext;
-                                        var itType = item.GetType();
-                                        // The type must match exactly. Children come from the
-                                        // Children property, not from ListAttribute.
-                                        if (itType == typeof(Data.Entities.Location))
+                                        if (!tree.expandedItems.Contains((item as Data.Entities.Location).Id))
                                         {
-                                            if (!tree.expandedItems.Contains((item as Data.Entities.Location).Id))
+                                            tree.expandedItems.Add((item as Data.Entities.Location).Id);
+                                            var children = (item as Data.Entities.Location).Children;
+
+                                            for (int index = 0; index < children.Count; index++)
                                             {
-                                                tree.expandedItems.Add((item as Data.Entities.Location).Id);
-                                                var children = (item as Data.Entities.Location).Children;
-
-                                                for (int index = 0; index < children.Count; index++)
-                                                {
-                                                    AddNode(tree, ((sender as Expander).Content as StackLayout), children[index]);
-                                                }
-                                            }
-
-                                        }
-                                        else if (itType == typeof(Data.Entities.ListTreeItem))
-                                        {
-                                            if (!tree.expandedItems.Contains((item as Data.Entities.ListTreeItem).Id))
-                                            {
-                                                tree.expandedItems.Add((item as Data.Entities.ListTreeItem).Id);
-                                                var children = (item as Data.Entities.ListTreeItem).Children;
-
-                                                for (int index = 0; index < children.Count; index++)
-                                                {
-                                                    AddNode(tree, ((sender as Expander).Content as StackLayout), children[index]);
-                                                }
+                                                AddNode(tree, ((sender as Expander).Content as StackLayout), children[index]);
                                             }
                                         }
 
-                                        // The icon turns 90 degrees on open and back to 0 on
-                                        // close, over 250 ms.
-                                        groupImage?.RotateTo(90.0, 250, Easing.SinInOut);
                                     }
-                                    else
-                                        groupImage?.RotateTo(0.0, 250, Easing.SinInOut);
+                                    else if (itType == typeof(Data.Entities.ListTreeItem))
+                                    {
+                                        if (!tree.expandedItems.Contains((item as Data.Entities.ListTreeItem).Id))
+                                        {
+                                            tree.expandedItems.Add((item as Data.Entities.ListTreeItem).Id);
+                                            var children = (item as Data.Entities.ListTreeItem).Children;
+
+                                            for (int index = 0; index < children.Count; index++)
+                                            {
+                                                AddNode(tree, ((sender as Expander).Content as StackLayout), children[index]);
+                                            }
+                                        }
+                                    }
+
+                                    // The icon turns 90 degrees on open and back to 0 on
+                                    // close, over 250 ms.
+                                    groupImage?.RotateTo(90.0, 250, Easing.SinInOut);
                                 }
-                            };
-                        }
-                        isGroup = false;
+                                else
+                                    groupImage?.RotateTo(0.0, 250, Easing.SinInOut);
+                            }
+                        };
+                        isLeaf = false;
                     }
                 }
             }
 
-            if (isGroup)
+            if (isLeaf)
             {
                 if (tree.ItemIcon != null)
                 {

@@ -30,13 +30,13 @@ namespace MitaDex.Views.Templates
                 if (viewModel.Question.QuestionType.Code == "paragraph")
                     QuestionName.IsVisible = false;
 
-                var questionType = QuestionTypeSelector.BuildQuestionField(viewModel);
+                var questionField = QuestionTypeSelector.BuildQuestionField(viewModel);
 
-                if (questionType != null)
+                if (questionField != null)
                 {
                     // Index 1 puts the field between the label (0) and the error message, whatever
                     // type it is.
-                    Stack.Children.Insert(1, questionType);
+                    Stack.Children.Insert(1, questionField);
 
                     // The asterisk is added only when a field was built, so a question with no
                     // field never shows as required.

@@ -13,10 +13,8 @@ namespace MitaDex.Views.Pages.Bases
 
         public BasePopupPage()
         {
-            T viewModel;
-
-            ViewModel = viewModel = new T();
-            BindingContext = viewModel;
+            ViewModel = new T();
+            BindingContext = ViewModel;
         }
 
 
