@@ -128,7 +128,7 @@ namespace MitaDex.Data.Entities
             // Id must be a parseable Guid: null throws ArgumentNullException and bad text throws
             // FormatException. Optional ids map null or "" to null, but any other non-Guid text
             // still throws.
-            Form form = new Form
+            return new Form
             {
                 ActivationDate = formDTO.ActivationDate,
                 Adhoc = formDTO.Adhoc,
@@ -151,7 +151,6 @@ namespace MitaDex.Data.Entities
                 InsertUser = formDTO.InsertUser,
                 UpdateUser = formDTO.UpdateUser
             };
-            return form;
         }
     }
 }

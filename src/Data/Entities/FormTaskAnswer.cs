@@ -68,7 +68,7 @@ namespace MitaDex.Data.Entities
         /// </summary>
         public static implicit operator FormTaskAnswer(FormTaskAnswerDTO formTaskAnswer)
         {
-            FormTaskAnswer taskAnswer = new FormTaskAnswer
+            return new FormTaskAnswer
             {
                 SectionSequence = formTaskAnswer.SectionSequence,
                 SectionParent = formTaskAnswer.SectionParent,
@@ -79,7 +79,6 @@ namespace MitaDex.Data.Entities
                 FormTaskId = string.IsNullOrEmpty(formTaskAnswer.FormTaskId) ? null as Guid? : Guid.Parse(formTaskAnswer.FormTaskId),
                 Position = formTaskAnswer.Position
             };
-            return taskAnswer;
         }
     }
 }

@@ -93,7 +93,7 @@ namespace MitaDex.Data.Entities
             // Position is cast explicitly to decimal, so the DTO value is converted rather than
             // assigned. A null or empty TenantId becomes null. Any other TenantId must be a valid
             // Guid or Guid.Parse throws FormatException.
-            var result = new Location
+            return new Location
             {
                 Code = locationDTO.Code,
                 DefaultLanguageId = locationDTO.DefaultLanguageId,
@@ -111,8 +111,6 @@ namespace MitaDex.Data.Entities
                 UpdateDate = locationDTO.UpdateDate,
                 UpdateUser = locationDTO.UpdateUser
             };
-
-            return result;
         }
     }
 }

@@ -90,7 +90,7 @@ namespace MitaDex.Data.Entities
         {
             // Id must be a valid Guid string. A null or malformed id throws instead of producing a
             // row.
-            var t0isk = new Task
+            var task = new Task
             {
                 Description = taskDTO.Description,
                 Status = taskDTO.Status,
@@ -101,30 +101,30 @@ namespace MitaDex.Data.Entities
             };
             // .DateTime drops the offset and keeps the clock time as sent. For example,
             // 09:00+02:00 is stored as 09:00 and not as 07:00 UTC.
-            t0isk.StartDate = taskDTO.StartDate?.DateTime;
-            t0isk.EndDate = taskDTO.EndDate?.DateTime;
+            task.StartDate = taskDTO.StartDate?.DateTime;
+            task.EndDate = taskDTO.EndDate?.DateTime;
             // ScheduleDate is required on the DTO side, with no null check, and is stripped of its
             // offset like the dates above.
-            t0isk.ScheduleDate = taskDTO.ScheduleDate.DateTime;
-            t0isk.Name = taskDTO.Name;
-            t0isk.LocationId = taskDTO.LocationId;
+            task.ScheduleDate = taskDTO.ScheduleDate.DateTime;
+            task.Name = taskDTO.Name;
+            task.LocationId = taskDTO.LocationId;
             // A null or empty string on any of these optional ids becomes null. Any other value
             // must parse as a Guid or FormatException is thrown.
-            t0isk.TenantId = (!string.IsNullOrEmpty(taskDTO.TenantId)) ?
+            task.TenantId = (!string.IsNullOrEmpty(taskDTO.TenantId)) ?
                 (Guid?)Guid.Parse(taskDTO.TenantId) :
                 null;
 
-            t0isk.TaskTypeId = (!string.IsNullOrEmpty(taskDTO.TaskTypeId)) ?
+            task.TaskTypeId = (!string.IsNullOrEmpty(taskDTO.TaskTypeId)) ?
                 (Guid?)Guid.Parse(taskDTO.TaskTypeId) :
                 null;
-            t0isk.FormId = (!string.IsNullOrEmpty(taskDTO.FormId)) ?
+            task.FormId = (!string.IsNullOrEmpty(taskDTO.FormId)) ?
                 (Guid?)Guid.Parse(taskDTO.FormId) :
                 null;
-            t0isk.UserId = taskDTO.UserId;
-            t0isk.UpdateDate = taskDTO.UpdateDate;
-            t0isk.UpdateUser = taskDTO.UpdateUser;
+            task.UserId = taskDTO.UserId;
+            task.UpdateDate = taskDTO.UpdateDate;
+            task.UpdateUser = taskDTO.UpdateUser;
 
-            return t0isk;
+            return task;
         }
     }
 }

@@ -89,7 +89,7 @@ namespace MitaDex.Data.Entities
 		/// </summary>
 		public static implicit operator Topic(TopicDTO topicDTO)
 		{
-			Topic entity = new Topic
+			return new Topic
 			{
 				Code = topicDTO.Code,
 				DefaultLanguageId = topicDTO.DefaultLanguageId,
@@ -103,8 +103,6 @@ namespace MitaDex.Data.Entities
 				UpdateDate = topicDTO.UpdateDate,
 				UpdateUser = topicDTO.UpdateUser,
 			};
-			
-			return entity;
 		}
 	}
 }

@@ -24,7 +24,7 @@ namespace MitaDex.Data.Entities
 		public string Name { get; set; }
 
 		/// <summary>
-		/// Code of this susertring on external tenant resource.
+		/// Code of this user on the external tenant resource.
 		/// </summary>
 		public string ExternalId { get; set; }
 		

@@ -76,7 +76,7 @@ namespace MitaDex.Data.Entities
 		/// </summary>
 		public static implicit operator UserProfile(UserProfileDTO userProfileDTO)
 		{
-			UserProfile entity = new UserProfile
+			return new UserProfile
 			{
 				Id = Guid.Parse(userProfileDTO.Id),
 				InsertDate = userProfileDTO.InsertDate,
@@ -90,8 +90,6 @@ namespace MitaDex.Data.Entities
 				UpdateUser = userProfileDTO.UpdateUser,
 				UserId = string.IsNullOrEmpty(userProfileDTO.UserId) ? (Guid?)null : Guid.Parse(userProfileDTO.UserId)
 			};
-
-			return entity;
 		}
 	}
 }

@@ -56,7 +56,7 @@ namespace MitaDex.Data.Entities
 		/// </summary>
 		public static implicit operator UserProfileTopic(UserProfileTopicDTO userProfileTopicDTO)
 		{
-			UserProfileTopic entity = new UserProfileTopic
+			return new UserProfileTopic
 			{
 				Id = Guid.Parse(userProfileTopicDTO.Id),
 				InsertDate = userProfileTopicDTO.InsertDate,
@@ -68,8 +68,6 @@ namespace MitaDex.Data.Entities
 				UpdateUser = userProfileTopicDTO.UpdateUser,
 				UserProfileId = string.IsNullOrEmpty(userProfileTopicDTO.UserProfileId) ? (Guid?)null : Guid.Parse(userProfileTopicDTO.UserProfileId)
 			};
-
-			return entity;
 		}
 	}
 }
