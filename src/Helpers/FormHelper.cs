@@ -80,7 +80,6 @@ namespace MitaDex.Helpers
             // The stored value is wrapped so one OptionProperty shape reads all forms. An array of
             // objects becomes {"optionList":[...]}; any other non-object becomes
             // {"optionString":...}; an object is left as it is.
-            string options = linkedOptionProperty.Value;
             if (linkedOptionProperty.Value.StartsWith("[{\""))
             {
                 linkedOptionProperty.Value = "{\"optionList\":" + linkedOptionProperty.Value + "}";

@@ -9,12 +9,6 @@ namespace MitaDex.Helpers
 {
     public static class ImageConverterHelper
     {
-
-        static ImageConverterHelper()
-        {
-
-        }
-
         /// <summary>
         /// Reads the whole picked file into memory and returns it as base64. On any failure the
         /// alert is started without awaiting it, and null is returned.

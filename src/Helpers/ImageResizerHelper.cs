@@ -29,9 +29,7 @@ namespace MitaDex.Helpers
                 var imageInBytes = Convert.FromBase64String(imageBase64);
                 var compressed = _compress.CompressImage(imageInBytes, 80);
 
-                var compressedBase64 = Convert.ToBase64String(compressed);
-
-                return compressedBase64;
+                return Convert.ToBase64String(compressed);
             }
             catch (Exception)
             {
@@ -46,9 +44,7 @@ namespace MitaDex.Helpers
             {
                 var compressed = _compress.CompressImage(buffer, 80);
 
-                var compressedBase64 = Convert.ToBase64String(compressed);
-
-                return compressedBase64;
+                return Convert.ToBase64String(compressed);
             }
             catch (Exception)
             {

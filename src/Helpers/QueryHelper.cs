@@ -65,9 +65,7 @@ namespace MitaDex.Helpers
 
         public static async Task<System.Linq.Expressions.Expression<Func<T, bool>>> locationFilter<T>(ILocationRepository repository, IEnumerable<string> locations, bool locationDirectParents, bool includeChildren) where T : IHasLocation, new()
         {
-            var tupleLocation = await locationFilterComputeTree(repository, locations, locationDirectParents);
-            var codesToStartWith = tupleLocation.codesToStartWith;
-            var parentLocationsToInclude = tupleLocation.parentLocationsToInclude;
+            var (codesToStartWith, parentLocationsToInclude) = await locationFilterComputeTree(repository, locations, locationDirectParents);
 
             // Starting from False means an empty locations list matches nothing unless a branch
             // adds a term.
@@ -94,9 +92,7 @@ namespace MitaDex.Helpers
         /// </summary>
         public static async Task<IQueryable<Location>> locationFilter(ILocationRepository repository, IQueryable<Location> query, IEnumerable<string> locations, bool locationDirectParents, bool includeChildren)
         {
-            var tupleLocation = await locationFilterComputeTree(repository, locations, locationDirectParents);
-            var codesToStartWith = tupleLocation.codesToStartWith;
-            var parentLocationsToInclude = tupleLocation.parentLocationsToInclude;
+            var (codesToStartWith, parentLocationsToInclude) = await locationFilterComputeTree(repository, locations, locationDirectParents);
 
             var predicate = PredicateBuilder.False<Location>();
             if (includeChildren)

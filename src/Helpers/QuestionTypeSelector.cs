@@ -302,7 +302,7 @@ namespace MitaDex.Helpers
                 throw;
             }
 
-            return field != null ? (View)field : null;
+            return (View)field;
         }
 
         /// <summary>
@@ -381,8 +381,6 @@ namespace MitaDex.Helpers
                             case "options":
                                 try
                                 {
-                                    string originalValue = p.Value;
-
                                     // Option settings arrive in two shapes: a JSON array of option
                                     // objects, which is wrapped as "optionList", or a bare value
                                     // naming a stored list, which is wrapped as "optionString". A
@@ -647,12 +645,12 @@ namespace MitaDex.Helpers
                                     // empty catch, leaving the paragraph without blocks.
                                     p.Value = p.Value.Substring(1, p.Value.Length - 2);
 
-                                    Text optionListProperties = JsonConvert.DeserializeObject<Text>(p.Value);
+                                    Text richText = JsonConvert.DeserializeObject<Text>(p.Value);
 
-                                    foreach (var block in optionListProperties.blocks)
+                                    foreach (var block in richText.blocks)
                                     {
                                         if (block.entityRanges != null && block.entityRanges.Count > 0)
-                                            ((StackLayout)field).Children.Add(ParagraphHelper.parseBlockToText(block, optionListProperties.entityMap));
+                                            ((StackLayout)field).Children.Add(ParagraphHelper.parseBlockToText(block, richText.entityMap));
                                         else
                                             ((StackLayout)field).Children.Add(ParagraphHelper.parseBlockToText(block));
                                     }

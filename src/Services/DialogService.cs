@@ -51,7 +51,7 @@ namespace MitaDex.Services
             });
         }
 
-        public static void ShowSucces(string message = null)
+        public static void ShowSuccess(string message = null)
         {
             HideLoading();
 

@@ -100,7 +100,7 @@ namespace MitaDex.Services
         {
             // LastSyncUpload is stamped even when nothing was sent or the post failed, because the
             // failure is already handled inside CreateSyncOnServerAsync.
-            var result =  await CreateSyncOnServerAsync(force);
+            await CreateSyncOnServerAsync(force);
             AppSettingsHelper.LastSyncUpload = DateTime.UtcNow;
         }
 
@@ -250,8 +250,8 @@ namespace MitaDex.Services
             var parameters = new Dictionary<string, string>();
             DateTimeOffset? lastSyncDate = null;
 
-            if (lastInsertedDate != null) lastSyncDate = (DateTimeOffset)lastInsertedDate;
-            if (lastUpdatedDate != null) lastSyncDate = (DateTimeOffset)lastUpdatedDate;
+            if (lastInsertedDate != null) lastSyncDate = lastInsertedDate;
+            if (lastUpdatedDate != null) lastSyncDate = lastUpdatedDate;
 
             if (lastInsertedDate != null && lastUpdatedDate != null)
             {
@@ -290,9 +290,7 @@ namespace MitaDex.Services
 
                 // Errors in this request are caught below and become null after an alert, so the
                 // caller can tell a failure from a response with no data.
-                var syncDto = await ApiHelper.GetAsync<SyncDTO>("Sync", parameters);
-
-                return syncDto;
+                return await ApiHelper.GetAsync<SyncDTO>("Sync", parameters);
             }
             catch (Exception)
             {
@@ -312,9 +310,7 @@ namespace MitaDex.Services
             {
                 var parameters = new Dictionary<string, string>();
        
-                var result = await ApiHelper.PostAsync<List<FileDto>>("FormTaskAnswer/Files", parameters, files);
-
-                return result;
+                return await ApiHelper.PostAsync<List<FileDto>>("FormTaskAnswer/Files", parameters, files);
             }
             catch (Exception)
             {
