@@ -263,16 +263,11 @@ namespace MitaDex.Elements
         }
 
         /// <summary>
-        /// Clears the same values in the same order as ClearSelection, but without going through
-        /// the pop-up.
+        /// Clears the same values as the pop-up's clear, without going through the pop-up.
         /// </summary>
         private void Reset_OnTapped(object sender, EventArgs e)
         {
-            this.SelectedItem = null;
-            this.SelectedItemValue = null;
-            this.SelectedItemName = string.Empty;
-            if (this.BindingContext?.GetType() == typeof(ViewModels.Templates.FormQuestionViewModel))
-                ((ViewModels.Templates.FormQuestionViewModel)this.BindingContext).Value = null;
+            ClearSelection();
         }
     }
 }

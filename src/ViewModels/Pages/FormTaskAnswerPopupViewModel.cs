@@ -428,10 +428,11 @@ namespace MitaDex.ViewModels.Pages
                         if (Tools.isFileType(question.Question.QuestionType.Code))
                             idsQuestionFiles.Add(question.Question.Id);
 
-                        question.Value = task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id) && a.SectionUniqueId == sectionViewModel.Section.Id.ToString())?.Value;
-                        // The stream, like Value and Format, is matched by question and section.
-                        question.FileStreams = task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id) && a.SectionUniqueId == sectionViewModel.Section.Id.ToString())?.Stream;
-                        question.Format = task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id) && a.SectionUniqueId == sectionViewModel.Section.Id.ToString())?.Format;
+                        // Value, the stream and Format come from the answer of this question in this section.
+                        var answer = task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id) && a.SectionUniqueId == sectionViewModel.Section.Id.ToString());
+                        question.Value = answer?.Value;
+                        question.FileStreams = answer?.Stream;
+                        question.Format = answer?.Format;
                         question.IsEnabled = EditEnabled;
                     }
                 }

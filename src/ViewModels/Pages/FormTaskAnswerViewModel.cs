@@ -476,9 +476,10 @@ namespace MitaDex.ViewModels.Pages
                             idsQuestionFiles.Add(question.Question.Id);
                         }
                         // Value, FileStreams and Format are matched by question and section instance.
-                        question.Value = Task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id) && a.SectionUniqueId == section.Section.Id.ToString())?.Value;
-                        question.FileStreams = Task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id) && a.SectionUniqueId == section.Section.Id.ToString())?.Stream;
-                        question.Format = Task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id) && a.SectionUniqueId == section.Section.Id.ToString())?.Format;
+                        var answer = Task.FormTaskAnswer.Find(a => a.FormQuestionId.Equals(question.Question.Id) && a.SectionUniqueId == section.Section.Id.ToString());
+                        question.Value = answer?.Value;
+                        question.FileStreams = answer?.Stream;
+                        question.Format = answer?.Format;
                         question.IsEnabled = EditEnabled;
                     }
                 }
